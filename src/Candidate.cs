@@ -55,7 +55,7 @@ public class Candidate : MonoBehaviour
         imgRare2.sprite = GameManager.instance.gameAtlas.GetSprite(name + "_1");
 
         // NONE hides the icon; any other value indexes iconSkill by its enum value.
-        if (aCandidate.aManager.abilityType == ManagerData.SkillType.NONE)  //Skill image
+        if (aCandidate.aManager.abilityType == ManagerData.TYPE_ABILITY.NONE)  //Skill image
         {
             skill1.gameObject.SetActive(false);
         }
@@ -64,7 +64,7 @@ public class Candidate : MonoBehaviour
             skill1.gameObject.SetActive(true);
             skill1.sprite = GameManager.instance.iconSkill[(int)aCandidate.aManager.abilityType];
         }
-        if (aCandidate.aManager.abilityType1 == ManagerData.SkillType.NONE)  //Skill image
+        if (aCandidate.aManager.abilityType1 == ManagerData.TYPE_ABILITY.NONE)  //Skill image
         {
             skill2.gameObject.SetActive(false);
         }

@@ -245,8 +245,8 @@ public class MissionData
                 text = string.Format(CustomLocalization.Get("UNLOCK_ROOM_des"), textCondition, (conditionIndex % 16 + 1));
              break;
         case DALVEREX_BaseGameData.ConditionType.UPGRADE_ROOM:
-               // The mine title is always "mineTitle0", whatever the value of conditionIndex.
-               text = string.Format(CustomLocalization.Get("UPGRADE_ROOM_des"), CustomLocalization.Get("mineTitle" + 0), (conditionIndex % 16 +1 ), require);
+               // The mine title is the room's own mine, in the same blocks of 16 as the room number.
+               text = string.Format(CustomLocalization.Get("UPGRADE_ROOM_des"), CustomLocalization.Get("mineTitle" + (conditionIndex / 16)), (conditionIndex % 16 +1 ), require);
              break;
         }
 

@@ -48,7 +48,7 @@ public class PopupManagerDetail : MonoBehaviour
         textName.text = data.name;
         textHp.text = data.GetHealth().ToString();
         textControl.text = data.GetControl().ToString("N0");
-        if (data.abilityType == GuardianAbility.TYPE.NONE)
+        if (data.abilityType == ManagerData.TYPE_ABILITY.NONE)
             skillIcon1.gameObject.SetActive(false);
         else
         {
@@ -56,7 +56,7 @@ public class PopupManagerDetail : MonoBehaviour
             skillIcon1.sprite = GameManager.instance.iconSkill[(int)data.abilityType];
         }
 
-        if (data.abilityType1 == GuardianAbility.TYPE.NONE)
+        if (data.abilityType1 == ManagerData.TYPE_ABILITY.NONE)
             skillIcon2.gameObject.SetActive(false);
         else
         {

@@ -360,12 +360,12 @@ public class PopupOpenChest : MonoBehaviour
         stars.sizeDelta = new Vector2(21 * aManager.manage, stars.sizeDelta.y);
 
         textAbility.text = string.Empty;
-        if (aManager.abilityType != ManagerData.ABILITY_TYPE.NONE)
+        if (aManager.abilityType != ManagerData.TYPE_ABILITY.NONE)
         {
             textAbility.text += aManager.GetAbilityDes(aManager.abilityType, aManager.abilityRate);
         }
 
-        if (aManager.abilityType1 != ManagerData.ABILITY_TYPE.NONE)
+        if (aManager.abilityType1 != ManagerData.TYPE_ABILITY.NONE)
         {
             textAbility.text += "\n" + aManager.GetAbilityDes(aManager.abilityType1, aManager.abilityRate1);
         }
@@ -701,7 +701,6 @@ public class PopupOpenChest : MonoBehaviour
         {
             textCoin.text = "+" + Constant.ToDoubleString(valueVang);
         }
-        itemCoin.SetActive(true);
 
         if (valueGem > 0)
         {

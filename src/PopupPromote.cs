@@ -36,7 +36,7 @@ public class PopupPromote : MonoBehaviour {
 			tileStar.rectTransform.sizeDelta = new Vector2(105f, 23f);
 			tileStarUpgrade.rectTransform.sizeDelta = new Vector2(0f, 23f);
 		}
-		string text = CustomLocalization.Get("mine") + " " + (GameManager.CurrentMineIndex + 1) + " - " + CustomLocalization.Get("cell") + " " + (controller.index + 1);
+		string text = CustomLocalization.Get("mine") + " " + (GameManager.CurrentMineIndex + 1) + " - " + CustomLocalization.Get("cell") + " " + (controller.index - Constant.START_ROOM[GameManager.CurrentMineIndex] + 1);
 		cellTitle.text = text;
 		textLevel.text = "Level " + nextLevel;
 		cellPrisoner.text = Constant.ToDoubleString(controller.GetPrisoner());

@@ -128,6 +128,8 @@ public class PopupTrial : MonoBehaviour
 	public void Init(BtBoostTrial.BOOST_TYPE pType, bool tmpFree = false)
 	{
 		isTut = tmpFree;
+		CheckDay(pType);
+		GetBoostTime(pType);
 		// Both dog and gun use the dog ad limit.
 		ADS_TIME_MAX = DALVEREX_BaseGameData.TypeADSPosition.TRY_DOG.GetLimitedAdsUse();
 		boostType = pType;

@@ -69,8 +69,8 @@ public class TimeController : MonoBehaviour {
             // Streak grows only when the calendar day differs and the gap is at most two whole
             // days; a longer gap resets streak and reward count.
             if (diff.Days <= 2) {
-                // saveDate is never rewritten after first launch, so this compares against the
-                // first recorded day, not the previous session.
+                // saveDate is rewritten at each start (below), so this compares against the
+                // previous session's day.
                 if (DateTime.Now.Day != recordDate.Day) {
                     continuous++;
                     Constant.SetIntPref("continuous", continuous);
@@ -87,6 +87,7 @@ public class TimeController : MonoBehaviour {
                 Constant.SetIntPref("continuous", 0);
                 Constant.SetIntPref("rewardCount", 0);
             }
+            Constant.SetStringPref("saveDate", DateTime.Now.ToShortDateString());
         }
     }
 

@@ -507,11 +507,11 @@ public class TutorialView : MonoBehaviour
         {
             case 0:
                 Step = 1;
-                Talk(ConvertToNormalText(Languagemanager.Get("tutorialMonster_0")));
+                Talk(ConvertToNormalText(CustomLocalization.Get("tutorialMonster_0")));
                 break;
             case 2:
                 Step = 3;
-                Talk(ConvertToNormalText(Languagemanager.Get("tutorialMonster_1")), () =>
+                Talk(ConvertToNormalText(CustomLocalization.Get("tutorialMonster_1")), () =>
                  {
                      hole.gameObject.SetActive(true);
                      int roomID = GameManager.instance.MonsterEvent.roomID;
@@ -555,7 +555,7 @@ public class TutorialView : MonoBehaviour
             {
                 case 0:
                     Step = 1;
-                    string tmpText = Languagemanager.Get("tutorial1_0");
+                    string tmpText = CustomLocalization.Get("tutorial1_0");
                     // Localized strings use [ and ] in place of rich-text angle brackets, as in
                     // ConvertToNormalText.
                     tmpText = tmpText.Replace("[", "<");
@@ -565,7 +565,7 @@ public class TutorialView : MonoBehaviour
                     break;
                 case 2:
                     Step = 3;
-                    tmpText = Languagemanager.Get("tutorial1_1");
+                    tmpText = CustomLocalization.Get("tutorial1_1");
 
                     tmpText = tmpText.Replace("[", "<");
                     tmpText = tmpText.Replace("]", ">");
@@ -575,7 +575,7 @@ public class TutorialView : MonoBehaviour
                 case 4:
                     Step = 5;
 
-                    tmpText = Languagemanager.Get("tutorial1_2");
+                    tmpText = CustomLocalization.Get("tutorial1_2");
                     tmpText = tmpText.Replace("[", "<");
                     tmpText = tmpText.Replace("]", ">");
                     Talk(tmpText, () =>
@@ -612,7 +612,7 @@ public class TutorialView : MonoBehaviour
                     {
                         Step = 9;
 
-                        Talk(Languagemanager.Get("tutorial1_3"), () =>
+                        Talk(CustomLocalization.Get("tutorial1_3"), () =>
                         {
                             Step = 10;
                         });
@@ -675,14 +675,14 @@ public class TutorialView : MonoBehaviour
                     }
                     else
                     {
-                        Talk(Languagemanager.Get("Okay genius, let's try the <color='#A60000'>Multi-Upgrade</color> next and push it further!"));
+                        Talk(CustomLocalization.Get("Okay genius, let's try the <color='#A60000'>Multi-Upgrade</color> next and push it further!"));
                         // Blocks taps to the game while the multi-upgrade is explained.
                         GetComponent<Image>().raycastTarget = true;
                         Step = 1;
                     }
                     break;
                 case 2:
-                    Talk(Languagemanager.Get("With this you can upgrade <color='#A60000'>10 times faster!</color>"));
+                    Talk(CustomLocalization.Get("With this you can upgrade <color='#A60000'>10 times faster!</color>"));
                     hole.gameObject.SetActive(true);
                     hole.position = btType.transform.position;
                     Step = 3;
@@ -691,7 +691,7 @@ public class TutorialView : MonoBehaviour
                     GetComponent<Image>().raycastTarget = false;
 
                     Step = 5;
-                    Talk(Languagemanager.Get("Upgrade this cell to <color='#A60000'>level 100</color> and get a Suprise!"));
+                    Talk(CustomLocalization.Get("Upgrade this cell to <color='#A60000'>level 100</color> and get a Suprise!"));
 
                     tmpTime = 0;
 
@@ -722,7 +722,7 @@ public class TutorialView : MonoBehaviour
             {
                 case 0:
                     Step = 1;
-                    Talk(Languagemanager.Get("Now it's time to go deeper! <color='#A60000'>Unlock</color> the cells now!"));
+                    Talk(CustomLocalization.Get("Now it's time to go deeper! <color='#A60000'>Unlock</color> the cells now!"));
 
                     break;
                 case 2:
@@ -861,7 +861,7 @@ public class TutorialView : MonoBehaviour
                 case 0:
 
                     Step = 1;
-                    Talk(Languagemanager.Get("tutorial5_0"));
+                    Talk(CustomLocalization.Get("tutorial5_0"));
 
 
 
@@ -880,7 +880,7 @@ public class TutorialView : MonoBehaviour
 
                     Step = 5;
 
-                    Talk(Languagemanager.Get("tutorial5_1"), () =>
+                    Talk(CustomLocalization.Get("tutorial5_1"), () =>
                     {
                         if (Step < 6)
                         {
@@ -922,8 +922,8 @@ public class TutorialView : MonoBehaviour
                     Step = 1;
 
 
-                    tmpText = ConvertToNormalText(Languagemanager.Get("tutorialManager_0"));
-                    Talk(Languagemanager.Get(tmpText));
+                    tmpText = ConvertToNormalText(CustomLocalization.Get("tutorialManager_0"));
+                    Talk(CustomLocalization.Get(tmpText));
 
 
                     hole.gameObject.SetActive(false);
@@ -936,7 +936,7 @@ public class TutorialView : MonoBehaviour
                 case 4:
                     Step = 5;
 
-                    tmpText = ConvertToNormalText(Languagemanager.Get("tutorialManager_1"));
+                    tmpText = ConvertToNormalText(CustomLocalization.Get("tutorialManager_1"));
                     Talk(tmpText, () =>
                      {
                          // Also checks the flow has not ended before the line finished.
@@ -1052,7 +1052,7 @@ public class TutorialView : MonoBehaviour
 
                     // Forces Talk to start a new typing coroutine even if talking was left set.
                     talking = false;
-                    Talk(ConvertToNormalText(Languagemanager.Get("tutorialReset_4")));
+                    Talk(ConvertToNormalText(CustomLocalization.Get("tutorialReset_4")));
                 }
                 break;
             case 12:
@@ -1128,11 +1128,11 @@ public class TutorialView : MonoBehaviour
             case 0:
                 Step = 1;
                 talking = false;
-                Talk(ConvertToNormalText(Languagemanager.Get("tutorialManager_2")));
+                Talk(ConvertToNormalText(CustomLocalization.Get("tutorialManager_2")));
                 break;
             case 2:
                 Step = 3;
-                Talk(ConvertToNormalText(Languagemanager.Get("tutorialManager_3")));
+                Talk(ConvertToNormalText(CustomLocalization.Get("tutorialManager_3")));
                 break;
             case 4:
                 // Step 100 is a wait state that lets the scroll finish before step 5 places the
@@ -1165,7 +1165,7 @@ public class TutorialView : MonoBehaviour
                 break;
             case 6:
                 Step = 7;
-                Talk(ConvertToNormalText(Languagemanager.Get("tutorialManager_4")));
+                Talk(ConvertToNormalText(CustomLocalization.Get("tutorialManager_4")));
                 hole.gameObject.SetActive(true);
                 hole.position = GameManager.instance.popupChoseManager.managerPoint.position;
                 break;
@@ -1177,7 +1177,7 @@ public class TutorialView : MonoBehaviour
                 break;
             case 16:
                 Step = 17;
-                Talk(ConvertToNormalText(Languagemanager.Get("tutorialManager_9")));
+                Talk(ConvertToNormalText(CustomLocalization.Get("tutorialManager_9")));
 
                 hole.gameObject.SetActive(true);
                 hole.position = popupDetail.btAssign.transform.position;
