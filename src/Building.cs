@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// A building on the map: Click selects it and shows its upgrade item, hiding the one selected
+/// before.
+/// </summary>
+public class Building : MonoBehaviour
+{
+    public static Building current;
+    public ResetSkillItem upgradeItem;
+    public GameObject select;
+
+    public void Click()
+    {
+        if (current != null && current != this)
+        {
+            current.select.SetActive(false);
+            current.upgradeItem.gameObject.SetActive(false);
+        }
+        current = this;
+        select.SetActive(true);
+        upgradeItem.gameObject.SetActive(true);
+    }
+}

@@ -1,0 +1,1 @@
+public enum Sex { Male = 0, Female = 1 }

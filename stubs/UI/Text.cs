@@ -1,0 +1,8 @@
+// Stand-in for Unity UI's Text (UnityEngine.UI): holds the string the renderer stand-in prints.
+namespace UnityEngine.UI
+{
+    public class Text : MaskableGraphic
+    {
+        public virtual string text { get; set; } = "";
+    }
+}
