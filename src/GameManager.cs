@@ -75,8 +75,19 @@ public class GameManager : MonoBehaviour
     void Awake()
     {
         instance = this;
+        if (gameAtlas == null) gameAtlas = new SpriteAtlas();
+        if (buttonGray == null || buttonGray.Length == 0) buttonGray = Sprites("ui_button_gray", 8);
+        if (iconSkill == null || iconSkill.Length == 0) iconSkill = Sprites("icon_skill", (int)ManagerData.TYPE_ABILITY.MAX);
         Splash.CountSession();
         TimeController.GetInstance();
+    }
+
+    /// <summary>Sprites "name_0".. from the atlas, when the scene gives none.</summary>
+    Sprite[] Sprites(string name, int count)
+    {
+        Sprite[] sprites = new Sprite[count];
+        for (int i = 0; i < count; i++) sprites[i] = gameAtlas.GetSprite(name + "_" + i);
+        return sprites;
     }
 
     void Start()
@@ -86,11 +97,7 @@ public class GameManager : MonoBehaviour
         for (int i = 0; i < listMine.Length; i++) listMine[i].Setup(i);
         dayTime = Constant.GetIntPref("day_time", 0);
         OnChangeMine(Mathf.Clamp(Constant.GetIntPref("current_mine", 0), 0, listMine.Length - 1));
-        if (TutorialView.GetTutorialIndex() < 4 || !Constant.GetBoolPref("free_boost_tut", false) && !Constant.GetBoolPref("manager_tut", false))
-        {
-            tutorialView.gameObject.SetActive(true);
-        }
-        else if (Constant.GetBoolPref("free_boost_tut", false) && !Constant.GetBoolPref("time_event", false))
+        if (Constant.GetBoolPref("free_boost_tut", false) && !Constant.GetBoolPref("time_event", false))
         {
             tutorialView.Invoke("StartBoostMonster", 3);
         }
@@ -139,9 +146,9 @@ public class GameManager : MonoBehaviour
             SaveQuitTime();
             GameData.GetInstance().SaveManager();
         }
-        else if (CheckOffline())
+        else
         {
-            popupDailyReward.AutoActive();
+            CheckOffline();
         }
     }
 
@@ -175,7 +182,7 @@ public class GameManager : MonoBehaviour
             GameData.GetInstance().SaveManager();
         }
         if (MonsterEvent != null) UpdateMonster();
-        else if (CanActiveEvent && Constant.GetBoolPref("time_event", false) && Constant.GetIntPref("event_day", 0) < Day) StartTimeEvent();
+        else if (CanActiveEvent && !tutorialView.gameObject.activeSelf && Constant.GetBoolPref("time_event", false) && Constant.GetIntPref("event_day", 0) < Day) StartTimeEvent();
         checkTime += Time.deltaTime;
         if (checkTime >= 1)
         {

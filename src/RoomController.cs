@@ -234,10 +234,10 @@ public class RoomController : MonoBehaviour
         bool locked = level <= 0;
         roomUI.lockView.SetActive(locked);
         roomUI.btUnlock.gameObject.SetActive(locked && (index == 0 || IsUnlock(index - 1)));
-        roomUI.textUnlockPrice.text = Constant.ToDoubleString(F.UnlockPrice(index));
-        roomUI.textCoinValue.text = Constant.ToDoubleString(GetCurrentProduction()) + "/s";
+        roomUI.textUnlockPrice.text = locked ? Constant.ToDoubleString(F.UnlockPrice(index)) : "";
+        roomUI.textCoinValue.text = locked ? "" : Constant.ToDoubleString(GetCurrentProduction()) + "/s";
         roomUI.processCoin.fillAmount = locked ? 0 : GameManager.instance.coinTime;
-        roomUI.textUpgradeProcess.text = "Lv " + level;
+        roomUI.textUpgradeProcess.text = locked ? "" : "Lv " + level;
         roomUI.processUpgrade.fillAmount = level % 100 / 100f;
         roomUI.textPrice.text = locked ? "" : Constant.ToDoubleString((level + 1) % 100 == 0 ? F.PromotePrice(index, level) : F.UpgradePrice(index, level, Mathf.Max(1, GetStepCount(level))));
         roomUI.btUpgrade.SetActive(!locked);
