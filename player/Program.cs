@@ -53,7 +53,7 @@ public static class Program
     }
 
     /// <summary>An object by name, active or not; "a/b" is the first b below the first a.</summary>
-    static GameObject Find(string path)
+    public static GameObject Find(string path)
     {
         string[] names = path.Split('/');
         GameObject go = EngineLoop.Find(names[0]);
@@ -73,7 +73,7 @@ public static class Program
     }
 
     /// <summary>Calls the handler as a button's click would: the first component of that object that has the method.</summary>
-    static void Tap(string target, string method, string arg)
+    public static void Tap(string target, string method, string arg)
     {
         GameObject go = Find(target);
         if (go == null)
