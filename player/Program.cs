@@ -52,7 +52,7 @@ public static class Program
         EngineLoop.Frame(Step);
     }
 
-    /// <summary>An object by name, active or not; "a/b" is the first b below the first a.</summary>
+    /// <summary>An object by name, active or not; "a/b" is a's child b, else the first b below the first a.</summary>
     public static GameObject Find(string path)
     {
         string[] names = path.Split('/');
@@ -65,8 +65,11 @@ public static class Program
     {
         for (int i = 0; i < go.transform.childCount; i++)
         {
-            GameObject child = go.transform.GetChild(i).gameObject;
-            GameObject found = child.name == name ? child : Below(child, name);
+            if (go.transform.GetChild(i).name == name) return go.transform.GetChild(i).gameObject;
+        }
+        for (int i = 0; i < go.transform.childCount; i++)
+        {
+            GameObject found = Below(go.transform.GetChild(i).gameObject, name);
             if (found != null) return found;
         }
         return null;

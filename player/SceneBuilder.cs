@@ -52,13 +52,13 @@ public static class SceneBuilder
     };
 
     /// <summary>Views the game opens itself (besides every Popup*): they start inactive.</summary>
-    const string Hidden = " ExpeditionView ExpeditionDetail ExpeditionProcessing ResetView ";
+    const string Hidden = " ExpeditionView ExpeditionDetail ExpeditionProcessing ResetView Testad RateTest ";
 
     /// <summary>Pool name, then its prefabs as name[:Component,Component].</summary>
     static readonly string[] Pools =
     {
         "UI ExpeditionReward:ExpeditionReward ManagerPrefab:ButtonManager ManagerExpedition:BtManagerExpedition ScoreItem:ScoreItem"
-            + " CoinEffectCollect:CoinEffectCollect CashEffectCollect:TienEffectCollect handmap Candidate:Candidate TextDamage:TextDamage",
+            + " CoinEffectCollect:CoinEffectCollect CashEffectCollect:TienEffectCollect handmap Candidate:Candidate TextDamage:TextDamage TextDamage1:TextDamage1",
         "GamePool SmokeRun EffectWork1 EffectWork2 EffectWorkCoin1 EffectWorkCoin2 Manager1:ManagerExpedition ModelCaptain:MeshRenderer"
             + " ModelThunder:MeshRenderer ModelSanta:MeshRenderer ModelGirl1:MeshRenderer ModelGirl2:MeshRenderer ModelGirl3:MeshRenderer"
             + " ModelCommon:SpineAttackmentChange,MeshRenderer ModelNormal:SpineAttackmentChange,MeshRenderer DogModel:MeshRenderer"
@@ -93,14 +93,29 @@ public static class SceneBuilder
         var s = new List<string> { "GameManager GameManager" };
         for (int i = 0; i < 4; i++) s.Add("GameManager/listMineView" + i + "/listMine" + i);
         for (int i = 0; i < 4; i++) s.Add("GameManager/listMineView" + i + " ScrollRect");
+        for (int i = 0; i < 4; i++)
+            for (int r = 0; r < Constant.GetRoomCount(i); r++)
+                foreach (string miner in new[] { "worker MinerWorker", "exploder MinerExploder" })
+                {
+                    string room = "GameManager/listMineView" + i + "/listMine" + i + "/listRoom" + r + "/roomModel/";
+                    s.Add(room + miner);
+                    s.Add(room + miner.Split(' ')[0] + "/model/anim Animator EventSpawner");
+                }
         s.AddRange(new[] { "BoostManager BoostManager", "AdBoostController AdBoostController", "ObdetecControl ObdetecControl",
             "TutorialView TutorialView Image", "TutorialView/guide SkeletonGraphic", "ExpeditionView ExpeditionView", "ResetView ResetView" });
+        foreach (string part in "prepareView/listItems0 prepareView/listItems1 prepareView/listItems2 prepareView/textTime resetView/textTime1 resetView/textPriceRefresh resetView/bgRefresh resetView/bgRefresh1".Split(' '))
+            s.Add("ExpeditionView/" + part);
         s.AddRange(Game.GetTypes().Where(t => t.Name.StartsWith("Popup") && typeof(MonoBehaviour).IsAssignableFrom(t)).OrderBy(t => t.Name).Select(t => t.Name + " " + t.Name));
         s.AddRange(new[] { "PopupTrial/starterView ShopItem type=START_PACK", "PopupTrial/dogView ShopItem type=DOG_PACK",
-            "PopupTrial/gunView ShopItem type=AUTO_PACK" });
+            "PopupTrial/gunView ShopItem type=AUTO_PACK", "PopupChestInfo/buttonBuy Image sprite=button_buy",
+            "PopupChestInfo/buttonBuy1 Image sprite=button_buy1", "PopupOpenChest/rewardView off", "PopupOpenChest/itemSock off", "PopupDailyReward/rewardView off",
+            "Testad Testad", "RateTest RateTest" });
         foreach (ShopItem.ItemType item in Enum.GetValues(typeof(ShopItem.ItemType))) s.Add("PopupShop/tabs0/" + item + " ShopItem type=" + item);
         s.AddRange(MapAndTabs());
         s.Add("BottomBar/ButtonCandidate ButtonCandidate");
+        s.Add("BottomBar/ButtonExpedition ExpeditionNoti");
+        s.AddRange(new[] { "MainCamera Camera CameraResize", "GameManager/topBar TopPosition", "ResetView/textTitle Text UICustomLocalizeValue key=total_medal",
+            "GameManager/listMineView0/listMine0/listRoom0/roomModel/guardian ManagerActive" });
         for (int i = 0; i < 3; i++) s.Add("BottomBar/ButtonCandidate/listRecuirt/icon" + i);
         foreach (string pool in Pools)
         {
@@ -127,6 +142,7 @@ public static class SceneBuilder
             yield return "MapView/Building" + i + "/select off";
             yield return "MapView/Building" + i + "/upgradeItem ResetSkillItem index=" + i + " off";
         }
+        yield return "MapView/cloud Animator Cloud";
         foreach (BottomButton.TAB tab in Enum.GetValues(typeof(BottomButton.TAB))) yield return "BottomBar/Tab" + tab + " BottomButton buttonType=" + tab;
     }
 
@@ -140,7 +156,8 @@ public static class SceneBuilder
         uses = new Dictionary<string, int>();
         foreach (string spec in specs) Place(spec);
         foreach (Component c in toWire) Wire(c);
-        foreach (GameObject root in built) root.SetActive(!(root.name.StartsWith("Popup") || Hidden.Contains(" " + root.name + " ")));
+        // Roots start inactive; popups stay so unless a waking script opens one.
+        foreach (GameObject root in built) if (!(root.name.StartsWith("Popup") || Hidden.Contains(" " + root.name + " "))) root.SetActive(true);
         return built[0];
     }
 
@@ -166,7 +183,9 @@ public static class SceneBuilder
             else if (eq > 0)
             {
                 FieldInfo f = last.GetType().GetField(p.Substring(0, eq));
-                f.SetValue(last, Parse(p.Substring(eq + 1), f.FieldType));
+                PropertyInfo q = last.GetType().GetProperty(p.Substring(0, eq));
+                if (f != null) f.SetValue(last, Parse(p.Substring(eq + 1), f.FieldType));
+                else q.SetValue(last, Parse(p.Substring(eq + 1), q.PropertyType));
             }
             else
             {
@@ -293,6 +312,7 @@ public static class SceneBuilder
     public static object Parse(string text, Type t)
     {
         if (t.IsEnum) return Enum.Parse(t, text, true);
+        if (t == typeof(Sprite)) return new Sprite(text);
         return Convert.ChangeType(text, t, CultureInfo.InvariantCulture);
     }
 }

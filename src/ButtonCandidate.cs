@@ -82,14 +82,11 @@ public class ButtonCandidate : MonoBehaviour
 
     /// <summary>
     /// Polls every 2 seconds by restarting itself. Unity stops it on disable and OnEnable restarts
-    /// it. OnEnable runs before Start, so the first pass may count no stored candidates.
+    /// it. Each pass re-reads the stored candidates, so hired, rejected or new ones show at once.
     /// </summary>
     IEnumerator Check()
     {
-        if (listData == null)
-        {
-            listData = new List<CandidateData>();
-        }
+        CheckData();
         string timeData = Constant.GetStringPref("timeNew");
         if (timeData.Equals(string.Empty))
         {

@@ -65,12 +65,13 @@ public static class DALVEREX_BaseGameDataMethodExtension
         return ability;
     }
 
-    /// <summary>+10% of the base per level above 1, +20% per star above 1.</summary>
+    /// <summary>+1 per level above 1, +25% per star above 1: a point or more each level and star (bases are 4 or more).</summary>
     public static float GuardianControlValue(this int level, int controlBase, int star)
     {
-        return controlBase * (1 + 0.1f * (level - 1)) * (1 + 0.2f * (star - 1));
+        return (controlBase + level - 1) * (1 + 0.25f * (star - 1));
     }
 
+    /// <summary>+10% of the base per level above 1, +20% per star above 1.</summary>
     public static float GuardianHpValue(this int level, int healthBase, int star)
     {
         return healthBase * (1 + 0.1f * (level - 1)) * (1 + 0.2f * (star - 1));

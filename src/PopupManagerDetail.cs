@@ -68,8 +68,8 @@ public class PopupManagerDetail : MonoBehaviour
         textAbility1.text = data.GetAbilityDes(data.abilityType1, data.abilityRate1);
         textLevel.text = "Lv." + data.level;
         textMaxLv.text = CustomLocalization.Get("manager_maxlevel") + data.GetMaxLevel();
-        // exp is read as a percentage of the level, e.g. exp 45 gives a bar fill of 0.45.
-        levelBar.fillAmount = data.exp / 100f;
+        // exp is read against the exp needed for the next level, e.g. exp 26 of 52 gives a bar fill of 0.5.
+        levelBar.fillAmount = data.exp / data.expMax;
 
         roomID = RoomID;
 

@@ -33,6 +33,7 @@ public class PopupRate : MonoBehaviour {
             Constant.SetBoolPref("IsRate", true);
         }
         gameObject.SetActive (false);
+        GameManager.instance.RemovePopup(gameObject);
         Parameter[] AnalyticsParameters = {
                     new Parameter ("action_name", "show"),
                     new Parameter ("action_type", "user"),
@@ -45,6 +46,7 @@ public class PopupRate : MonoBehaviour {
 		Application.OpenURL ("market://details?id=com.idle.miner.inc.tycoon.prison.clicker.lantenia");
         Constant.SetBoolPref("IsRate", true);
 		gameObject.SetActive (false);
+		GameManager.instance.RemovePopup(gameObject);
         Parameter[] AnalyticsParameters = {
                     new Parameter ("action_name", "show"),
                     new Parameter ("action_type", "user"),

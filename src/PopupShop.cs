@@ -15,6 +15,15 @@ public class PopupShop : MonoBehaviour
         shopIndex = 0;
     }
 
+    /// <summary>A shortcut taken while the shop is open switches the tab too.</summary>
+    void Update()
+    {
+        if (shopIndex != 0)
+        {
+            OnEnable();
+        }
+    }
+
     public void OnTabClick(int index)
     {
         for (int i = 0; i < tabs.Length; i++)

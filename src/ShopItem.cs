@@ -4,7 +4,7 @@ using UnityEngine.Purchasing;
 /// <summary>
 /// A shop offer. Chest packs open PopupChestInfo (it handles the price or the store); the other
 /// packs are bought in the store under the product id "dog_pack", "start_pack", ... and granted
-/// once paid.
+/// once paid, by the offer last tapped only.
 /// </summary>
 public class ShopItem : MonoBehaviour
 {
@@ -17,6 +17,7 @@ public class ShopItem : MonoBehaviour
     public ItemType type;
     public PopupChestInfo popupChestInfo;
     private static readonly int[] CHEST_PRICE = { 100, 300, 0 };
+    private static ShopItem buying;
 
     public string ProductId
     {
@@ -30,6 +31,7 @@ public class ShopItem : MonoBehaviour
             popupChestInfo.Init(type, CHEST_PRICE[(int)type - 9]);
             return;
         }
+        buying = this;
         IAPManager._OnPurchaseSuccessed -= OnPurchased;
         IAPManager._OnPurchaseSuccessed += OnPurchased;
         IAPManager.Instance.BuyProduct(ProductId);
@@ -37,7 +39,7 @@ public class ShopItem : MonoBehaviour
 
     void OnPurchased(Product product)
     {
-        if (product.definition.id != ProductId)
+        if (buying != this || product.definition.id != ProductId)
         {
             return;
         }

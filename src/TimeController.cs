@@ -84,6 +84,7 @@ public class TimeController : MonoBehaviour {
                     }
                 }
             } else {
+                continuous = rewardCount = 0;
                 Constant.SetIntPref("continuous", 0);
                 Constant.SetIntPref("rewardCount", 0);
             }

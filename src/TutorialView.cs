@@ -361,12 +361,15 @@ public class TutorialView : MonoBehaviour
         isTutRecuitment = Constant.GetBoolPref("manager_tut", false);
         if (isTutRecuitment) return;
         GameManager.instance.ClearAllPopups();
+        // Saved before the badge shows, so its OnEnable sees the flag and starts counting candidates;
+        // the tabs locked until this flag open now.
+        isTutRecuitment = true;
+        Constant.SetBoolPref("manager_tut", isTutRecuitment);
+        foreach (BottomButton tab in GameManager.instance.listButtonView) tab.OnEnableImg();
         btRecuitment.gameObject.SetActive(true);
         // Rebuilds the parent layout now, so btRecuitment's position is already final when step 2
         // moves the hole onto it.
         LayoutRebuilder.ForceRebuildLayoutImmediate(btRecuitment.transform.parent.GetComponent<RectTransform>());
-        isTutRecuitment = true;
-        Constant.SetBoolPref("manager_tut", isTutRecuitment);
         startTutRecuitMent = true;
         gameObject.SetActive(true);
         Step = 0;
