@@ -105,7 +105,7 @@ public class ExpeditionData
                     // Range(0, 100) returns 0..99: 99 for a roll of 99 (1 in 100), 80 for rolls
                     // 81..98 (18 in 100) and 0 otherwise.
                     int val = UnityEngine.Random.Range(0, 100);
-                    if (val > 99)
+                    if (val >= 99)
                     {
                         val = 99;
                     }

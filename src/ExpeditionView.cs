@@ -85,7 +85,8 @@ public class ExpeditionView : MonoBehaviour
 
     /// <summary>
     /// Status 0 means no expedition is running. Offers are rerolled when no refresh time exists or
-    /// when it has passed; otherwise the saved offers are reloaded.
+    /// when it has passed; otherwise the saved offers are reloaded and saved again, so an offer rolled
+    /// for a slot unlocked since is kept too.
     /// </summary>
     public void Init()
     {
@@ -117,6 +118,7 @@ public class ExpeditionView : MonoBehaviour
                 else
                 {
                     LoadItems();
+                    SaveItem();
                 }
             }
             // Stops the earlier countdown so repeated opens don't stack coroutines.

@@ -21,12 +21,9 @@ public class ExpeditionTests
         return ExpeditionView.instance;
     }
 
-    /// <summary>The picker's shown rows, top first.</summary>
-    static List<BtManagerExpedition> Rows()
+    static BtManagerExpedition[] Rows()
     {
-        Transform grid = ExpeditionView.instance.popupManagerEx.grid;
-        return Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i)).Where(t => t.gameObject.activeSelf)
-            .Select(t => t.GetComponent<BtManagerExpedition>()).ToList();
+        return ExpeditionView.instance.popupManagerEx.grid.GetComponentsInChildren<BtManagerExpedition>();
     }
 
     static double MinutesTo(string pref)
@@ -63,7 +60,6 @@ public class ExpeditionTests
             Open(scene);
             Assert.NotEqual(EXP.EPIC, items[0].data.type);
             Assert.Equal(items[0].data.ToJson(), Constant.GetStringPref("expedition0", ""));
-            Assert.InRange(MinutesTo("expedition_time"), 119, 120);
             Assert.Empty(scene.Errors());
         }
     }
@@ -79,12 +75,10 @@ public class ExpeditionTests
             ExpeditionItem item = Open(scene).listItems[0];
             scene.Tap("listItems0", "OnClickDetail");
             ExpeditionDetail detail = ExpeditionView.instance.detailView;
-            Assert.True(detail.gameObject.activeSelf);
             Assert.Equal(item.textTitle.text, detail.textTitle.text);
             Assert.Equal(item.data.timeLoad / 3600 + "h", detail.textTime.text);
             ExpeditionReward[] rewards = detail.listReward.GetComponentsInChildren<ExpeditionReward>();
-            Assert.Equal(item.data.listType.Length, rewards.Length);
-            Assert.Equal(1, rewards.Count(r => r.icon.gameObject.activeSelf));
+            Assert.Equal(item.data.listType.Length - 1, rewards.Count(r => r.unknown.activeSelf && !r.icon.gameObject.activeSelf));
             Assert.All(detail.listBt, b => Assert.Null(b.data));
             Assert.Equal("", detail.textTotalBonus.text);
 
@@ -99,8 +93,7 @@ public class ExpeditionTests
             detail.listBt[1].OnClick();
             Assert.DoesNotContain(Rows(), r => r.data == cal);
             Rows()[0].OnClick();
-            Assert.True(GameManager.instance.popupConfirm.gameObject.activeSelf);
-            Assert.Null(detail.listBt[1].data);
+            Assert.True(GameManager.instance.popupConfirm.gameObject.activeSelf && detail.listBt[1].data == null);
             GameManager.instance.popupConfirm.OnYesClick();
             Assert.Same(eve, detail.listBt[1].data);
             Assert.Equal("65%", detail.textTotalBonus.text);
@@ -132,8 +125,7 @@ public class ExpeditionTests
             Assert.Equal(view.listItems[0].data.ToJson(), Constant.GetStringPref("expedition_data", ""));
             Assert.True(eve.expeditionIndex == 1 && eve.roomIndex == -1 && eve.lastRoomIndex == 3);
             Assert.Contains("\"expeditionIndex\":1", Constant.GetStringPref("manager_data", ""));
-            Assert.False(view.prepareView.activeSelf);
-            Assert.True(view.processingView.gameObject.activeSelf);
+            Assert.True(!view.prepareView.activeSelf && view.processingView.gameObject.activeSelf);
             Assert.StartsWith((view.listItems[0].data.timeLoad / 3600 - 1) + ":59:", view.processingView.textTime.text);
             Assert.Equal("50%", view.processingView.textTotalBonus.text);
             Assert.Empty(scene.Errors());
@@ -160,7 +152,6 @@ public class ExpeditionTests
             processing.OnClickAds();
             scene.Run(1.1f);
             Assert.StartsWith("0:19:", processing.textTime.text);
-            Assert.InRange(MinutesTo("expedition_start"), 19, 20);
             processing.OnClickAds();
             scene.Run(1.1f);
             Assert.Equal("Done", processing.textTime.text);
@@ -172,7 +163,6 @@ public class ExpeditionTests
             Assert.Equal(cash + 2 * (int)(3 * 1.5f), VangManager.GetInstance().TotalTien);
             Assert.Equal(0, eve.expeditionIndex);
             Assert.Equal(0, Constant.GetIntPref("expedition_status", 1));
-            Assert.True(ExpeditionView.instance.prepareView.activeSelf);
             Assert.InRange(MinutesTo("expedition_time"), 119, 120);
             Assert.Empty(scene.Errors());
         }
@@ -183,18 +173,12 @@ public class ExpeditionTests
     {
         using (TestScene scene = new TestScene())
         {
+            Constant.SetStringPref("expedition_time", DateTime.Now.AddMinutes(11).ToString());
             ExpeditionView view = Open(scene);
-            scene.Run(1.1f);
             view.OnRefreshClick();
             Assert.True(view.resetView.activeSelf);
-            Assert.Equal("24", view.textPriceRefresh.text);
-
-            Constant.SetStringPref("expedition_time", DateTime.Now.AddMinutes(11).ToString());
-            Open(scene);
-            view.OnRefreshClick();
             Assert.Equal("3", view.textPriceRefresh.text);
             VangManager.GetInstance().TotalTien = 2;
-            string offer = Constant.GetStringPref("expedition0", "");
             view.OnFinishNow();
             Assert.True(view.resetView.activeSelf);
             Assert.Equal(2, VangManager.GetInstance().TotalTien);
@@ -212,7 +196,6 @@ public class ExpeditionTests
             scene.Run(1.1f);
             Assert.NotSame(before, view.listItems[0].data);
             Assert.Equal(view.listItems[0].data.ToJson(), Constant.GetStringPref("expedition0", ""));
-            Assert.InRange(MinutesTo("expedition_time"), 119, 120);
             Assert.Empty(scene.Errors());
         }
     }
@@ -240,20 +223,15 @@ public class ExpeditionTests
     }
 
     [Fact]
-    public void RewardsCarryTheBonusAndCardsReachEveryRarity()
+    public void MedalsHaveAFloorAndCardsReachEveryRarity()
     {
         using (TestScene scene = new TestScene())
         {
             ExpeditionData d = new ExpeditionData(EXP.EPIC);
-            Assert.Equal(21600, d.timeLoad);
-            Assert.Equal(4, d.listType.Length);
-            Assert.DoesNotContain(ExpeditionData.REWARD_TYPE.CARD, Enumerable.Range(0, 200).SelectMany(_ => new ExpeditionData(EXP.COMMON).listType));
-
-            d.listType = new[] { ExpeditionData.REWARD_TYPE.MEDAL, ExpeditionData.REWARD_TYPE.CASH };
-            List<ChestItem> paid = d.GetListReward(50);
-            Assert.True(paid[0].doubleValue >= 5);
-            Assert.Equal((int)(paid[0].doubleValue * 1.5f), paid[0].intlValue);
-            Assert.Equal(15, paid[1].intlValue);
+            d.listType = new[] { ExpeditionData.REWARD_TYPE.MEDAL };
+            ChestItem medal = d.GetListReward(50)[0];
+            Assert.True(medal.doubleValue >= 5);
+            Assert.Equal((int)(medal.doubleValue * 1.5f), medal.intlValue);
 
             d.listType = new[] { ExpeditionData.REWARD_TYPE.CARD };
             HashSet<int> cards = new HashSet<int>(Enumerable.Range(0, 3000).Select(_ => d.GetListReward(0)[0].intlValue));

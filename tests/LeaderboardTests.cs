@@ -70,8 +70,15 @@ public class LeaderboardTests
             Assert.Equal(int.Parse(rows[b].Value) + 1, int.Parse(rows[a].Value));
             Assert.Equal(rows[b].Value, TestScene.Text("PopupScore/playerScore/textPosition"));
             scene.Tap("PopupScore", "OnBack");
+            VangManager.GetInstance().TotalHuyChuong = 9.7e11;
             scene.Tap("PopupScore", "Active");
-            scene.Run(0.5f);
+            string score = Constant.ToDoubleString(9.7e11);
+            for (int i = 0; i < 200 && TestScene.Text("PopupScore/playerScore/textScore") != score; i++)
+            {
+                Thread.Sleep(5);
+                scene.Run(0.02f);
+            }
+            Assert.Equal(score, TestScene.Text("PopupScore/playerScore/textScore"));
             Assert.Equal(rows.Count, Rows().Count);
             Assert.Empty(scene.Errors());
         }
