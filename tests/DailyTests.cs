@@ -61,7 +61,7 @@ public class DailyTests
             Assert.Equal(1, Constant.GetIntPref("firstDay", 0));
             Assert.False(TimeController.GetInstance().isFirstDay);
             Assert.Equal(DateTime.Now.ToShortDateString(), Constant.GetStringPref("saveDate", ""));
-            Assert.Equal(1, scene.Log.FindAll(l => l.Contains("i0u80q")).Count);
+            Assert.Single(scene.Log.FindAll(l => l.Contains("i0u80q")));
             Constant.SetStringPref("saveDate", DateTime.Now.AddDays(-5).ToShortDateString());
             Constant.SetIntPref("rewardCount", 2);
             Restart(scene);
@@ -250,11 +250,12 @@ public class DailyTests
                 scene.Tap("PopupConfirm", answer);
             }
             Assert.Equal("yesFalsenoFalse", ran);
-            confirm.Init("Title", "Sure?", null, null);
-            scene.Tap("PopupConfirm", "OnNoClick");
-            confirm.Init("Title", "Sure?", null, null);
-            scene.Tap("PopupConfirm", "OnYesClick");
-            Assert.False(On("PopupConfirm"));
+            foreach (string answer in new[] { "OnYesClick", "OnNoClick" })
+            {
+                confirm.Init("Title", "Sure?", null, null);
+                scene.Tap("PopupConfirm", answer);
+                Assert.False(On("PopupConfirm"));
+            }
             Assert.Empty(scene.Errors());
         }
     }
