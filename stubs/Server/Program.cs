@@ -15,7 +15,6 @@ public static class Program
     private const int ListSize = 50;
     private static readonly object Gate = new object();
     private static List<Row> rows = new List<Row>();
-    private static string scoresFile;
 
     public class Row
     {
@@ -28,11 +27,6 @@ public static class Program
     public static void Main(string[] args)
     {
         int port = int.Parse(args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("SERVER_PORT") ?? "5080");
-        scoresFile = Environment.GetEnvironmentVariable("SCORES_FILE");
-        if (!string.IsNullOrEmpty(scoresFile) && File.Exists(scoresFile))
-        {
-            rows = JsonSerializer.Deserialize<List<Row>>(File.ReadAllText(scoresFile));
-        }
         TcpListener listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
         Console.WriteLine("server stand-in on http://127.0.0.1:" + port);
@@ -148,10 +142,6 @@ public static class Program
             row.score = score;
             row.name = fields.TryGetValue("name", out text) && text != "" ? text : row.name;
             row.country = fields.TryGetValue("country", out text) && text != "" ? text : row.country;
-            if (!string.IsNullOrEmpty(scoresFile))
-            {
-                File.WriteAllText(scoresFile, JsonSerializer.Serialize(rows));
-            }
             return JsonSerializer.Serialize(new { status = "ok", position = Ranked().IndexOf(row) + 1 });
         }
     }
