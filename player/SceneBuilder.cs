@@ -108,8 +108,12 @@ public static class SceneBuilder
         s.AddRange(Game.GetTypes().Where(t => t.Name.StartsWith("Popup") && typeof(MonoBehaviour).IsAssignableFrom(t)).OrderBy(t => t.Name).Select(t => t.Name + " " + t.Name));
         s.AddRange(new[] { "PopupTrial/starterView ShopItem type=START_PACK", "PopupTrial/dogView ShopItem type=DOG_PACK",
             "PopupTrial/gunView ShopItem type=AUTO_PACK", "PopupChestInfo/buttonBuy Image sprite=button_buy",
-            "PopupChestInfo/buttonBuy1 Image sprite=button_buy1", "PopupOpenChest/rewardView off", "PopupOpenChest/itemSock off", "PopupDailyReward/rewardView off",
-            "Testad Testad", "RateTest RateTest" });
+            "PopupChestInfo/buttonBuy/buttonBuy1 Image sprite=button_buy1", "PopupChestInfo/buttonBuy/textPrice", "PopupOpenChest/rewardView off",
+            "PopupOpenChest/itemSock off", "PopupDailyReward/rewardView off", "PopupDailyReward/rewardView/btCollect",
+            "PopupDailyReward/rewardView/btClose", "PopupDailyReward/rewardView/textCountDown", "PopupChoseManager/ability1/skill1",
+            "PopupChoseManager/ability2/skill2", "Testad Testad", "RateTest RateTest" });
+        for (int i = 0; i < 14; i++) s.Add("PopupDailyReward/rewardView/listDayItem" + i);
+        foreach (string part in "hole hole1 iconFreeGun hand1 hand2 handmap".Split(' ')) s.Add("TutorialView/" + part + " off");
         foreach (ShopItem.ItemType item in Enum.GetValues(typeof(ShopItem.ItemType))) s.Add("PopupShop/tabs0/" + item + " ShopItem type=" + item);
         s.AddRange(MapAndTabs());
         s.Add("BottomBar/ButtonCandidate ButtonCandidate");
@@ -123,6 +127,7 @@ public static class SceneBuilder
             s.Add(p[0] + " EasyObjectPool");
             s.AddRange(p.Skip(1).Select(prefab => p[0] + "/" + prefab.Replace(':', ' ').Replace(',', ' ') + " off prefab"));
         }
+        s.Add("UI/ManagerExpedition/workingView/textWorking");
         return Build(s);
     }
 

@@ -42,6 +42,10 @@ public class Enemy : MonoBehaviour
         pos.z = CaculateY(pos);
         transform.localPosition = pos;
         anim.transform.localEulerAngles = new Vector3(-90, 0, 0);
+        // A pooled monster may come back from a lost fight: it starts afresh, waiting for the first tap.
+        state = STATE.IDLE;
+        target = null;
+        tmpTime = 0;
         isMove = true;
         anim.SetBool("isMove", isMove);
         healthBar.gameObject.SetActive(true);

@@ -245,8 +245,9 @@ public class MissionData
                 text = string.Format(CustomLocalization.Get("UNLOCK_ROOM_des"), textCondition, (conditionIndex % 16 + 1));
              break;
         case DALVEREX_BaseGameData.ConditionType.UPGRADE_ROOM:
-               // The mine title is the room's own mine, in the same blocks of 16 as the room number.
-               text = string.Format(CustomLocalization.Get("UPGRADE_ROOM_des"), CustomLocalization.Get("mineTitle" + (conditionIndex / 16)), (conditionIndex % 16 +1 ), require);
+               // The mine and the cell are the room's own, counted from the mines' start rooms.
+               int roomMine = Constant.GetMineOfRoom(conditionIndex);
+               text = string.Format(CustomLocalization.Get("UPGRADE_ROOM_des"), CustomLocalization.Get("mineTitle" + roomMine), (conditionIndex - Constant.START_ROOM[roomMine] + 1), require);
              break;
         }
 

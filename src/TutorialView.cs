@@ -745,10 +745,12 @@ public class TutorialView : MonoBehaviour
                     tmpTime++;
                     if (tmpTime > 2f)
                     {
-                        StartCoroutine(GuideDisappear(true, () =>
+                        // The overlay stays on while the free boost is pending, so Update arms that
+                        // chapter next, as Awake does after a restart.
+                        StartCoroutine(GuideDisappear(isFreeBoost, () =>
                         {
                             tutIndex = 4;
-                            gameObject.SetActive(false);
+                            gameObject.SetActive(!isFreeBoost);
                             Step = 0;
                         }));
 

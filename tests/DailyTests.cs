@@ -78,6 +78,7 @@ public class DailyTests
     {
         using (TestScene scene = Scene(true))
         {
+            Assert.False(On("listDayItem0") || On("btCollect"));
             scene.Tap("PopupDailyReward", "Active");
             Assert.True(On("PopupDailyReward/rewardView") && On("btCollect") && On("listDayItem0/today"));
             scene.Tap("PopupDailyReward", "OnCollect");
@@ -85,8 +86,8 @@ public class DailyTests
             Assert.Equal(0, VangManager.GetInstance().TotalTien);
             scene.Run(1);
             Assert.Equal(10, VangManager.GetInstance().TotalTien);
-            Assert.True(On("listDayItem0/claimed") && On("listDayItem1/today"));
             scene.Tap("PopupDailyReward", "Active");
+            Assert.True(On("listDayItem0/claimed") && On("listDayItem1/today"));
             Assert.False(On("btCollect"));
             Assert.True(On("btClose"));
             scene.Run(1.1f);

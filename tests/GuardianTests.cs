@@ -167,6 +167,7 @@ public class GuardianTests
             scene.Tap("PopupChoseManager", "RemoveManager");
             Assert.Equal(-1, m.roomIndex);
             Assert.True(Program.Find("PopupChoseManager/btEmpty").activeSelf);
+            Assert.False(Program.Find("PopupChoseManager/skill2").activeInHierarchy);
             Assert.Empty(scene.Errors());
         }
     }

@@ -121,6 +121,12 @@ public class MonsterMissionTests
             Assert.Equal(BottomButton.TAB.CHEST, BottomButton.current.buttonType);
             scene.Run(10.5f);
             Assert.True(gm.CanActiveEvent);
+
+            scene.Tap("GameManager", "StartMonsterEvent");
+            Assert.Same(enemy, gm.MonsterEvent.enemy);
+            scene.Run(8);
+            Assert.False(lose.gameObject.activeSelf);
+            Assert.Equal(gm.MonsterEvent.hpMax, gm.MonsterEvent.hp);
             Assert.Empty(scene.Errors());
         }
     }
@@ -175,6 +181,8 @@ public class MonsterMissionTests
         Assert.Equal("Upgrade cell 5 of Rhino Mine to level 10", upgrade.GetDescription());
         upgrade.conditionIndex = 33;
         Assert.Equal("Upgrade cell 2 of Spider Mine to level 10", upgrade.GetDescription());
+        upgrade.conditionIndex = 48;
+        Assert.Equal("Upgrade cell 17 of Spider Mine to level 10", upgrade.GetDescription());
         MissionData unlock = new MissionData { mainID = 98, conditionType = CT.UNLOCK_ROOM, conditionIndex = 20, require = 1 };
         Assert.Equal("Unlock cell 5 of Rhino Mine", unlock.GetDescription());
 

@@ -79,7 +79,19 @@ public class TutorialMapTests
             Next(scene);
             scene.Run(1);
             Assert.Equal(4, Constant.GetIntPref("tutorial_index", 0));
-            Assert.True(Constant.GetBoolPref("isTutUpgrade", false) && Active("listRoom1/btUnlock") && !tut.gameObject.activeSelf);
+            Assert.True(Constant.GetBoolPref("isTutUpgrade", false) && Active("listRoom1/btUnlock") && tut.gameObject.activeSelf);
+
+            scene.Tap("listRoom1", "OnUnlockClick");
+            scene.Tap("listRoom2", "OnUnlockClick");
+            scene.Run(3);
+            Assert.StartsWith("There's one way", tut.textMessage.text);
+            Next(scene);
+            scene.Tap("AdBoostController", "OnVideoClick");
+            scene.Run(11);
+            Assert.True(Constant.GetBoolPref("free_boost_tut", false));
+            Next(scene);
+            Next(scene);
+            Assert.True(Constant.GetBoolPref("time_event", false));
             Assert.Empty(scene.Errors());
         }
     }
