@@ -24,7 +24,7 @@ public class BuildingText : MonoBehaviour
     {
         if (target != null)
         {
-            Vector3 pos = GameManager.instance.mapView.mapCamera.WorldToScreenPoint(target.position + Vector3.up * 0.2f);
+            Vector3 pos = MapView.instance.mapCamera.WorldToScreenPoint(target.position + Vector3.up * 0.2f);
             pos.z = 8.7f;
             Vector3 pos1 = Camera.main.ScreenToWorldPoint(pos);
             pos1.z = -1.3f;

@@ -55,7 +55,11 @@ namespace UnityEngine
         }
 
         public float aspect { get { return Screen.width / (float)Screen.height; } }
-        public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            if (destroyed) throw new UnityException("A camera of an unloaded scene was used.");
+            return position;
+        }
         public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
     }
 
