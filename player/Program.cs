@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -52,30 +53,34 @@ public static class Program
         EngineLoop.Frame(Step);
     }
 
-    /// <summary>An object by name, active or not; "a/b" is a's child b, else the first b below the first a.</summary>
+    /// <summary>An object by name, active or not; "a/b" is a's child b, else a b below a. Of several, an active one first.</summary>
     public static GameObject Find(string path)
     {
         string[] names = path.Split('/');
-        GameObject go = EngineLoop.Find(names[0]);
-        for (int i = 1; go != null && i < names.Length; i++) go = Below(go, names[i]);
-        return go;
+        List<GameObject> found = EngineLoop.Roots.SelectMany(r => Named(r, names[0])).ToList();
+        for (int i = 1; i < names.Length; i++)
+        {
+            string name = names[i];
+            found = found.SelectMany(go => Kids(go, true).Any(g => g.name == name) ? Kids(go, true).Where(g => g.name == name) : Below(go, name))
+                .Distinct().ToList();
+        }
+        return found.FirstOrDefault(g => g.activeInHierarchy) ?? found.FirstOrDefault();
     }
 
-    static GameObject Below(GameObject go, string name)
+    /// <summary>The object and every object below it that bears that name, depth-first.</summary>
+    static IEnumerable<GameObject> Named(GameObject go, string name)
     {
-        for (int i = 0; i < go.transform.childCount; i++)
-        {
-            if (go.transform.GetChild(i).name == name) return go.transform.GetChild(i).gameObject;
-        }
-        for (int i = 0; i < go.transform.childCount; i++)
-        {
-            GameObject found = Below(go.transform.GetChild(i).gameObject, name);
-            if (found != null) return found;
-        }
-        return null;
+        return (go.name == name ? new[] { go } : Enumerable.Empty<GameObject>()).Concat(Kids(go, true).SelectMany(g => Named(g, name)));
     }
 
-    /// <summary>Calls the handler as a button's click would: the first component of that object that has the method.</summary>
+    /// <summary>The objects below go that bear that name, a level's children before their subtrees.</summary>
+    static IEnumerable<GameObject> Below(GameObject go, string name)
+    {
+        List<GameObject> kids = Kids(go, true);
+        return kids.Where(g => g.name == name).Concat(kids.SelectMany(g => Below(g, name)));
+    }
+
+    /// <summary>Calls the handler as a button's click would: the first component of that object that has the public method (no property accessor).</summary>
     public static void Tap(string target, string method, string arg)
     {
         GameObject go = Find(target);
@@ -89,8 +94,8 @@ public static class Program
         {
             for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
-                MethodInfo m = t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= given
+                MethodInfo m = t.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                    .FirstOrDefault(x => x.Name == method && !x.IsSpecialName && x.GetParameters().Length >= given
                         && x.GetParameters().Skip(given).All(q => q.IsOptional));
                 if (m == null) continue;
                 ParameterInfo[] ps = m.GetParameters();
@@ -106,7 +111,7 @@ public static class Program
                 return;
             }
         }
-        Console.WriteLine("error: " + target + " has no method " + method + (arg == null ? "()" : "(arg)"));
+        Console.WriteLine("error: " + target + " has no public method " + method + (arg == null ? "()" : "(arg)"));
     }
 
     /// <summary>Prints the active objects (all roots, or one object's subtree) with their texts and visual state.</summary>
@@ -125,9 +130,9 @@ public static class Program
         foreach (GameObject child in children.Except(plain)) Show(child, depth + 1);
     }
 
-    static System.Collections.Generic.List<GameObject> Kids(GameObject go)
+    static List<GameObject> Kids(GameObject go, bool hidden = false)
     {
-        return Enumerable.Range(0, go.transform.childCount).Select(i => go.transform.GetChild(i).gameObject).Where(g => g.activeSelf).ToList();
+        return Enumerable.Range(0, go.transform.childCount).Select(i => go.transform.GetChild(i).gameObject).Where(g => hidden || g.activeSelf).ToList();
     }
 
     /// <summary>What the stand-ins record of an object: texts, sprite, fill, animation.</summary>

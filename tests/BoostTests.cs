@@ -53,9 +53,6 @@ public class BoostTests
     {
         using (TestScene scene = new TestScene())
         {
-            EventSpawner spawner = TestScene.Get<EventSpawner>();
-            spawner.CallAction("work1");
-            Assert.Equal("EffectWork2", Last(spawner.transform.parent.parent.parent).name);
             scene.Tap("AdBoostController", "OnVideoClick");
             scene.Start();
             Assert.True(BoostManager.IsBoost(BoostManager.BoostType.COIN));

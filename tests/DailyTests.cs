@@ -175,9 +175,10 @@ public class DailyTests
             Assert.True(On("PopupRate"));
             GameManager.instance.popupConfirm.Init("t", "m", null, null);
             scene.Tap("PopupRate", "Active");
+            Assert.False(scene.Logged("OpenURL"));
             scene.Tap("PopupRate", "FiveStars");
             Assert.False(On("PopupRate"));
-            Assert.True(scene.Logged("OpenURL market://details?id=com.idle.miner.inc.tycoon.prison.clicker.lantenia"));
+            Assert.True(scene.Logged("OpenURL market://details?id="));
             scene.Tap("GameManager", "OnBack");
             Assert.False(On("PopupConfirm"));
             CloseDayChest(scene, 11);

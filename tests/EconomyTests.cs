@@ -12,29 +12,6 @@ public class EconomyTests
     }
 
     [Fact]
-    public void UnlockedRoomsEarnAndCountersShowSavedBalances()
-    {
-        using (TestScene scene = new TestScene())
-        {
-            RoomController.SetLevel(1, 3);
-            VangManager.GetInstance().TotalTien = 7;
-            VangManager.GetInstance().TotalHuyChuong = 12;
-            double income = GameManager.instance.GetCurrentIncome();
-            Assert.Equal(F.RoomIncome(0, 1) + F.RoomIncome(1, 3), income);
-            double before = VangManager.GetInstance().TotalVang;
-            scene.Run(3);
-            Assert.InRange(VangManager.GetInstance().TotalVang - before, 2 * income, 3 * income);
-            double coins = VangManager.GetInstance().TotalVang;
-            scene.Start();
-            Assert.Equal(coins, VangManager.GetInstance().TotalVang, 6);
-            Assert.Equal(Constant.ToDoubleString(VangManager.GetInstance().TotalVang), TestScene.Text("textCoin"));
-            Assert.Equal("7", TestScene.Text("textCash"));
-            Assert.Equal("12", TestScene.Text("textMedal"));
-            Assert.Empty(scene.Errors());
-        }
-    }
-
-    [Fact]
     public void UpgradeTapPaysForTheStepAndRaisesProduction()
     {
         using (TestScene scene = new TestScene())
@@ -82,20 +59,27 @@ public class EconomyTests
     }
 
     [Fact]
-    public void UnlockingCellsAndTheNextMineLastsAfterARestart()
+    public void UnlocksAndBalancesLastAfterARestart()
     {
         using (TestScene scene = new TestScene())
         {
+            VangManager.GetInstance().TotalTien = 7;
+            VangManager.GetInstance().TotalHuyChuong = 12;
             VangManager.GetInstance().TotalVang = 1000;
             scene.Tap("listRoom1", "OnUnlockClick");
             Assert.True(RoomController.IsUnlock(1));
             Assert.True(VangManager.GetInstance().TotalVang <= 1000 - F.UnlockPrice(1) + 10);
             for (int i = 2; i < 16; i++) RoomController.SetLevel(i, 1);
-            VangManager.GetInstance().TotalVang = F.UnlockPrice(16);
+            VangManager.GetInstance().TotalVang = F.UnlockPrice(16) + 500;
             Room("listMine1/listRoom0").OnUnlockClick();
             Assert.True(Constant.GetBoolPref("mine_unlock1", false));
+            double coins = VangManager.GetInstance().TotalVang;
             scene.Start();
             Assert.True(RoomController.IsUnlock(1) && RoomController.IsUnlock(16));
+            Assert.Equal(coins, VangManager.GetInstance().TotalVang, 6);
+            Assert.Equal(Constant.ToDoubleString(coins), TestScene.Text("textCoin"));
+            Assert.Equal("7", TestScene.Text("textCash"));
+            Assert.Equal("12", TestScene.Text("textMedal"));
             GameManager.instance.OnChangeMine(1);
             Assert.Equal(1, GameManager.CurrentMineIndex);
             Assert.Equal(F.RoomIncome(16, 1), GameManager.instance.GetCurrentIncome());

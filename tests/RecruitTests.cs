@@ -47,7 +47,7 @@ public class RecruitTests
     [Fact]
     public void CandidatesFillTheSlotsAndStayUntilTheyExpire()
     {
-        using (TestScene scene = new TestScene())
+        using (TestScene scene = new TestScene(internet: true))
         {
             Constant.SetIntPref("recuirt_slot", 1);
             Recruiting(scene, 10);
@@ -64,12 +64,15 @@ public class RecruitTests
             scene.Tap("PopupCandidates", "OnActive");
             Assert.Equal(names, Cards().Select(c => c.textName.text));
             CandidateData soon = CandidateData.FromJson(Constant.GetStringPref("Slot0"));
-            soon.startTime = DateTime.Now.AddSeconds(1).ToString();
+            soon.startTime = DateTime.Now.AddMinutes(10).ToString();
             Constant.SetStringPref("Slot0", soon.ToJson());
             scene.Start();
             scene.Tap("PopupCandidates", "OnActive");
             Assert.Equal(names, Cards().Select(c => c.textName.text));
-            System.Threading.Thread.Sleep(1200);
+            // The game's clock (server time) moves 15 minutes on: the card due in 10 leaves, the others stay.
+            TimeController clock = TimeController.GetInstance();
+            Assert.True(clock.hasInternet);
+            clock.systemTime = clock.systemTime.AddMinutes(15);
             scene.Run(0.1f);
             Assert.Equal(names.Skip(1), Cards().Select(c => c.textName.text));
             Assert.Equal("", Constant.GetStringPref("Slot0"));

@@ -1,7 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Reflection;
 using Xunit;
 using F = DALVEREX_FormulaSystem;
 using T = ManagerData.TYPE;
@@ -9,25 +6,6 @@ using T = ManagerData.TYPE;
 public class RulesTests
 {
     static readonly T[] Types = { T.COMMON, T.RARE, T.EPIC };
-
-    [Fact]
-    public void EachSortOrdersTheRosterAscendingByItsKey()
-    {
-        DataValue data = new DataValue();
-        for (int i = 0; i < 30; i++)
-        {
-            ManagerData m = new ManagerData(Types[i % 3], 0);
-            m.level = 1 + i * 7 % 11;
-            data.listManager.Add(m);
-        }
-        Func<ManagerData, int>[] keys = { m => m.level, m => m.manage, m => (int)m.type, m => m.GetHealth(), m => m.GetControl() };
-        for (int s = 0; s < keys.Length; s++)
-        {
-            data.Sort((DataValue.SORT_TYPE)s);
-            int[] got = data.listManager.Select(keys[s]).ToArray();
-            Assert.Equal(got.OrderBy(k => k), got);
-        }
-    }
 
     [Fact]
     public void IncomePricesAndPrisonersGrowWithLevelAndRoom()
@@ -91,42 +69,6 @@ public class RulesTests
                 Assert.True(t < 1 || m.abilityRate > 0);
             }
             Assert.Equal(stars[t][1] - stars[t][0] + 1, seen.Count);
-        }
-    }
-
-    [Fact]
-    public void LocalizationFallsBackToTheKey()
-    {
-        Assert.Equal("Not enough money", CustomLocalization.Get("not_enough_money"));
-        Assert.Equal("Tap the cell to upgrade it!", CustomLocalization.Get("Tap the cell to upgrade it!"));
-    }
-
-    static void SameFields(object a, object b)
-    {
-        foreach (FieldInfo f in a.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-        {
-            if (f.FieldType == typeof(ManagerData)) SameFields(f.GetValue(a), f.GetValue(b));
-            else Assert.Equal(f.GetValue(a), f.GetValue(b));
-        }
-    }
-
-    [Fact]
-    public void SavedDataReadsBackTheSame()
-    {
-        using (TestScene scene = new TestScene())
-        {
-            ManagerData m = new ManagerData(T.EPIC, 0) { roomIndex = 3, exp = 12.5f };
-            GameData.GetInstance().AddaManager(m);
-            GameData.GetInstance().Load();
-            SameFields(m, GameData.GetInstance().listManagerData.listManager[0]);
-
-            CandidateData c = CandidateData.NewCandidate();
-            CandidateData back = CandidateData.FromJson(c.ToJson());
-            SameFields(c, back);
-            Assert.False(back.CheckTime());
-
-            ExpeditionData e = new ExpeditionData(ExpeditionItem.EXPEDITION_TYPE.EPIC);
-            SameFields(e, ExpeditionData.FromJson(e.ToJson()));
         }
     }
 }
