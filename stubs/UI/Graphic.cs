@@ -1,4 +1,4 @@
-// Stand-in for Unity UI's Graphic and MaskableGraphic (UnityEngine.UI; the Unity engine is not on this machine).
+// Stand-in for Unity UI's Graphic (UnityEngine.UI; the Unity engine is not on this machine).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -8,9 +8,5 @@ namespace UnityEngine.UI
         public virtual Color color { get; set; } = Color.white;
         public virtual bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-    }
-
-    public abstract class MaskableGraphic : Graphic
-    {
     }
 }

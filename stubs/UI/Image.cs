@@ -1,7 +1,7 @@
 // Stand-in for Unity UI's Image (UnityEngine.UI): keeps sprite and fill amount for the renderer stand-in.
 namespace UnityEngine.UI
 {
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         private float fill = 1f;
 
@@ -13,13 +13,9 @@ namespace UnityEngine.UI
             set { fill = Mathf.Clamp01(value); }
         }
 
-        /// <summary>Sizes the rect to the sprite's own size.</summary>
+        /// <summary>Sprites here are blank placeholders with no size of their own: nothing to fit.</summary>
         public void SetNativeSize()
         {
-            if (sprite != null && rectTransform != null)
-            {
-                rectTransform.sizeDelta = sprite.rect.size;
-            }
         }
     }
 }

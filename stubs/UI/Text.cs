@@ -1,7 +1,7 @@
 // Stand-in for Unity UI's Text (UnityEngine.UI): holds the string the renderer stand-in prints.
 namespace UnityEngine.UI
 {
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public virtual string text { get; set; } = "";
     }

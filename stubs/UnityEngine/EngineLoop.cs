@@ -7,12 +7,10 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         internal static double now, unscaledNow;
         public static float time { get { return (float)now; } }
-        public static float unscaledTime { get { return (float)unscaledNow; } }
         /// <summary>The loop's unscaled clock (simulated, so runs are repeatable).</summary>
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
+        public static float realtimeSinceStartup { get { return (float)unscaledNow; } }
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; internal set; }
     }
@@ -47,7 +45,6 @@ namespace UnityEngine
         public static void Frame(float deltaTime)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = deltaTime;
             Time.deltaTime = deltaTime * Time.timeScale;
             Time.unscaledNow += deltaTime;
             Time.now += Time.deltaTime;
@@ -74,7 +71,7 @@ namespace UnityEngine
             {
                 if (!invokes.Remove(t)) continue;
                 if (!t.owner.Send(t.method))
-                    Log("Trying to Invoke method: " + t.owner.GetType().Name + "." + t.method + " couldn't be called.");
+                    Log("Invoke: " + t.owner.GetType().Name + " has no method " + t.method + " to call");
             }
 
             timers.Sort((a, b) => a.seq.CompareTo(b.seq));
@@ -125,7 +122,7 @@ namespace UnityEngine
             coroutines.Clear();
             invokes.Clear();
             timers.Clear();
-            Time.deltaTime = Time.unscaledDeltaTime = 0;
+            Time.deltaTime = 0;
             Time.now = Time.unscaledNow = 0;
             Time.frameCount = 0;
             Time.timeScale = 1;

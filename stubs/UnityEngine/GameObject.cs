@@ -82,17 +82,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal void RemoveComponent(Component c)
-        {
-            if (c is MonoBehaviour mb)
-            {
-                if (activeInHierarchy) mb.Disable(true);
-                mb.Kill();
-            }
-            components.Remove(c);
-            c.destroyed = true;
-        }
-
         internal void DestroyNow()
         {
             if (destroyed) return;

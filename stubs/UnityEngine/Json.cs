@@ -16,30 +16,21 @@ namespace UnityEngine
     {
         private const int MaxDepth = 10;
 
-        public static string ToJson(object obj) { return ToJson(obj, false); }
-
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
             if (obj == null) return "";
             var stream = new MemoryStream();
-            var options = new JsonWriterOptions { Indented = prettyPrint, IndentSize = 4, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+            var options = new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
             using (var w = new Utf8JsonWriter(stream, options)) WriteObject(w, obj, 0);
             return Encoding.UTF8.GetString(stream.ToArray());
         }
 
-        public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-
-        public static object FromJson(string json, Type type)
+        public static T FromJson<T>(string json)
         {
-            if (string.IsNullOrEmpty(json)) return null;
-            object obj = New(type);
-            FromJsonOverwrite(json, obj);
-            return obj;
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            using (JsonDocument doc = JsonDocument.Parse(json)) ReadFields(objectToOverwrite, doc.RootElement, 0);
+            if (string.IsNullOrEmpty(json)) return default(T);
+            object obj = New(typeof(T));
+            using (JsonDocument doc = JsonDocument.Parse(json)) ReadFields(obj, doc.RootElement, 0);
+            return (T)obj;
         }
 
         private static object New(Type type) { return type.IsValueType ? Activator.CreateInstance(type) : RuntimeHelpers.GetUninitializedObject(type); }

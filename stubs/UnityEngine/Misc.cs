@@ -19,7 +19,7 @@ namespace UnityEngine
     {
         public static int width { get { return 1080; } }
         public static int height { get { return 1920; } }
-        public static Rect safeArea { get { return new Rect(0, 0, width, height); } }
+        public static Rect safeArea { get { return new Rect { height = height }; } }
     }
 
     public static class SystemInfo
@@ -28,9 +28,10 @@ namespace UnityEngine
         public static string deviceName { get { return Environment.MachineName; } }
     }
 
-    public enum KeyCode { None = 0, Space = 32, Escape = 27 }
+    public enum KeyCode { Space = 32 }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    /// <summary>Only named by the game's own Finger; no touch input reaches this machine.</summary>
+    public enum TouchPhase { }
 
     public static class Input
     {
@@ -61,15 +62,15 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public float speed = 1;
 
         /// <summary>Stand-in extra: the state last played, for printing.</summary>
         public string CurrentState { get; private set; }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { CurrentState = stateName; }
-        public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
+
+        /// <summary>Parameters only steer the drawn animation: nothing here reads them.</summary>
+        public void SetBool(string name, bool value) { }
     }
 
     public class Animation : Behaviour
@@ -86,8 +87,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
+        /// <summary>Particles are only drawn: nothing to do here.</summary>
+        public void Play() { }
     }
 
     public class Renderer : Component
@@ -101,8 +102,6 @@ namespace UnityEngine
     /// <summary>A blank placeholder sprite; only its name means anything.</summary>
     public class Sprite : Object
     {
-        public Rect rect;
-        public Sprite() { }
         public Sprite(string name) { this.name = name; }
     }
 
@@ -110,37 +109,22 @@ namespace UnityEngine
     {
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public override string ToString() { return text; }
     }
 
-    /// <summary>A device with no other apps: package queries answer "not installed".</summary>
-    public class AndroidJavaObject : IDisposable
+    /// <summary>A device with no other apps: the game's one query, getLaunchIntentForPackage, answers "not installed".</summary>
+    public class AndroidJavaObject
     {
-        protected readonly string className;
+        public AndroidJavaObject(string className) { }
 
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
-
+        /// <summary>getPackageManager gives a package manager; getLaunchIntentForPackage gives null (not installed).</summary>
         public T Call<T>(string methodName, params object[] args)
         {
-            switch (methodName)
-            {
-                case "getPackageManager": return (T)(object)new AndroidJavaObject("android.content.pm.PackageManager");
-                case "getLaunchIntentForPackage": return default(T);
-            }
-            EngineLoop.Log("AndroidJava " + className + "." + methodName);
+            if (methodName == "getPackageManager") return (T)(object)new AndroidJavaObject("android.content.pm.PackageManager");
             return default(T);
         }
 
-        public void Call(string methodName, params object[] args) { EngineLoop.Log("AndroidJava " + className + "." + methodName); }
-
-        public T GetStatic<T>(string fieldName)
-        {
-            if (fieldName == "currentActivity") return (T)(object)new AndroidJavaObject("android.app.Activity");
-            EngineLoop.Log("AndroidJava " + className + "." + fieldName);
-            return default(T);
-        }
-
-        public void Dispose() { }
+        /// <summary>The one static field the game reads, currentActivity.</summary>
+        public T GetStatic<T>(string fieldName) { return (T)(object)new AndroidJavaObject("android.app.Activity"); }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

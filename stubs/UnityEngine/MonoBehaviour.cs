@@ -69,7 +69,7 @@ namespace UnityEngine
         {
             if (!gameObject.activeInHierarchy)
             {
-                EngineLoop.Log("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                EngineLoop.Log("StartCoroutine on '" + name + "', which is switched off: the coroutine does not run");
                 return null;
             }
             var co = new Coroutine(this, routine);
@@ -103,12 +103,9 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
     }
 
     public sealed class WaitForSecondsRealtime : CustomYieldInstruction
@@ -141,7 +138,7 @@ namespace UnityEngine
             {
                 case WaitForSeconds _: return EngineLoop.Due(resumeAt, Time.now);
                 case CustomYieldInstruction cy: Net.Await(cy); return !cy.keepWaiting;
-                case AsyncOperation op: Net.Await(op); return op.isDone;
+                case Networking.UnityWebRequestAsyncOperation op: Net.Await(op); return op.webRequest.isDone;
                 case Coroutine co: return co.finished;
                 default: return true;
             }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's WWW, WWWForm, AsyncOperation and UnityEngine.Networking's UnityWebRequest: real HTTP to hosts mapped by GAME_HOSTS (Unity engine is not on this machine).
+// Stand-in for UnityEngine's WWW, WWWForm and UnityEngine.Networking's UnityWebRequest: real HTTP to hosts mapped by GAME_HOSTS (Unity engine is not on this machine).
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -75,7 +75,7 @@ namespace UnityEngine
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
     }
 
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         internal readonly Task<NetResult> task;
 
@@ -85,12 +85,6 @@ namespace UnityEngine
         public string error { get { return isDone ? task.Result.error : null; } }
         public string text { get { return isDone ? task.Result.text : ""; } }
         public override bool keepWaiting { get { return !isDone; } }
-        public void Dispose() { }
-    }
-
-    public class AsyncOperation : YieldInstruction
-    {
-        public virtual bool isDone { get { return true; } }
     }
 }
 
@@ -101,10 +95,9 @@ namespace UnityEngine.Networking
         public string text { get; internal set; }
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
+    public class UnityWebRequestAsyncOperation : YieldInstruction
     {
         public UnityWebRequest webRequest { get; internal set; }
-        public override bool isDone { get { return webRequest.isDone; } }
     }
 
     public class UnityWebRequest : IDisposable

@@ -13,8 +13,6 @@ namespace UnityEngine
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
 
-        public override string ToString() { return name + " (" + GetType().Name + ")"; }
-
         public static bool operator ==(Object a, Object b)
         {
             bool aNull = (object)a == null || a.destroyed;
@@ -24,41 +22,27 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return o != null; }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 
-        public static void Destroy(Object obj)
+        /// <summary>The game destroys whole objects only (the scenes' roots, when another scene loads).</summary>
+        public static void Destroy(GameObject obj)
         {
-            if (obj == null) return;
-            if (obj is GameObject go) go.DestroyNow();
-            else if (obj is Transform) EngineLoop.Log("Destroying the transform component is not allowed.");
-            else if (obj is Component c) c.gameObject.RemoveComponent(c);
-            else obj.destroyed = true;
+            if (obj != null) obj.DestroyNow();
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null, false); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
+        /// <summary>A new root object copied from original with its children and components (the pools' prefabs).</summary>
+        public static GameObject Instantiate(GameObject original)
         {
-            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                Object copy = (Object)original.MemberwiseClone();
-                copy.name = original.name + "(Clone)";
-                return (T)copy;
-            }
+            if (original == null) throw new ArgumentException("Instantiate was given nothing to copy");
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-            GameObject clone = CloneTree(source, map);
+            GameObject clone = CloneTree(original, map);
             foreach (var pair in map)
                 if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map);
-            clone.name = source.name + "(Clone)";
-            if (parent != null) clone.transform.SetParent(parent, worldPositionStays);
-            else EngineLoop.roots.Add(clone);
+            clone.name = original.name + "(Clone)";
+            EngineLoop.roots.Add(clone);
             if (clone.activeInHierarchy) GameObject.Activate(clone);
-            return (T)map[original];
+            return clone;
         }
 
         private static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)

@@ -11,13 +11,11 @@ namespace UnityEngine
     {
         private static string path;
         private static Dictionary<string, int> ints;
-        private static Dictionary<string, float> floats;
         private static Dictionary<string, string> strings;
 
         private sealed class Store
         {
             public Dictionary<string, int> ints { get; set; }
-            public Dictionary<string, float> floats { get; set; }
             public Dictionary<string, string> strings { get; set; }
         }
 
@@ -34,7 +32,6 @@ namespace UnityEngine
                 path = value;
                 Store s = File.Exists(path) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(path)) : null;
                 ints = s?.ints ?? new Dictionary<string, int>();
-                floats = s?.floats ?? new Dictionary<string, float>();
                 strings = s?.strings ?? new Dictionary<string, string>();
             }
         }
@@ -44,9 +41,11 @@ namespace UnityEngine
             if (path == null) FilePath = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") ?? "playerprefs.json";
         }
 
+        /// <summary>A key holds one type at a time: setting it drops a value of the other type.</summary>
         private static void Set<T>(Dictionary<string, T> target, string key, T value)
         {
-            DeleteKey(key, false);
+            ints.Remove(key);
+            strings.Remove(key);
             target[key] = value;
             Save();
         }
@@ -57,35 +56,13 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Load(); Set(ints, key, value); }
-        public static void SetFloat(string key, float value) { Load(); Set(floats, key, value); }
         public static void SetString(string key, string value) { Load(); Set(strings, key, value ?? ""); }
         public static int GetInt(string key, int defaultValue = 0) { Load(); return Get(ints, key, defaultValue); }
-        public static float GetFloat(string key, float defaultValue = 0) { Load(); return Get(floats, key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { Load(); return Get(strings, key, defaultValue); }
-        public static bool HasKey(string key) { Load(); return ints.ContainsKey(key) || floats.ContainsKey(key) || strings.ContainsKey(key); }
-        public static void DeleteKey(string key) { DeleteKey(key, true); }
-
-        private static void DeleteKey(string key, bool save)
-        {
-            Load();
-            ints.Remove(key);
-            floats.Remove(key);
-            strings.Remove(key);
-            if (save) Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Load();
-            ints.Clear();
-            floats.Clear();
-            strings.Clear();
-            Save();
-        }
 
         public static void Save()
         {
-            string json = JsonSerializer.Serialize(new Store { ints = ints, floats = floats, strings = strings }, new JsonSerializerOptions { WriteIndented = true });
+            string json = JsonSerializer.Serialize(new Store { ints = ints, strings = strings }, new JsonSerializerOptions { WriteIndented = true });
             string dir = Path.GetDirectoryName(Path.GetFullPath(FilePath));
             Directory.CreateDirectory(dir);
             string tmp = FilePath + ".tmp";
@@ -106,7 +83,5 @@ namespace UnityEngine
                 if (!file.EndsWith(".meta")) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
             return null;
         }
-
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
     }
 }

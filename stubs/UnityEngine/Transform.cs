@@ -22,7 +22,7 @@ namespace UnityEngine
             GameObject target = newParent?.gameObject;
             if (target == go.parentObject) return;
             for (GameObject p = target; p != null; p = p.parentObject)
-                if (p == go) throw new InvalidOperationException("Cannot parent a transform under itself.");
+                if (p == go) throw new InvalidOperationException(go.name + " can't go below itself or one of its own children");
             Vector3 world = position;
             bool was = go.activeInHierarchy;
             SiblingList().Remove(go);
@@ -73,7 +73,7 @@ namespace UnityEngine
 
         public Transform GetChild(int index)
         {
-            if (index < 0 || index >= childCount) throw new UnityException("Transform child out of bounds");
+            if (index < 0 || index >= childCount) throw new UnityException(gameObject.name + " has no child number " + index + " (it has " + childCount + ")");
             return gameObject.children[index].transform;
         }
 

@@ -10,8 +10,6 @@ namespace MarchingBytes
     {
         public string poolName;
         public GameObject prefab;
-        public int poolSize;
-        public bool fixedSize;
     }
 
     public class EasyObjectPool : MonoBehaviour
@@ -20,13 +18,13 @@ namespace MarchingBytes
 
         private readonly Dictionary<string, List<GameObject>> pools = new Dictionary<string, List<GameObject>>();
 
-        /// <summary>An inactive clone of that pool, or a new one (named poolName) while the pool may grow; returned active.</summary>
+        /// <summary>An inactive clone of that pool, or a new one named poolName; returned active.</summary>
         public GameObject GetObjectFromPool(string poolName, Vector3 position, Quaternion rotation)
         {
-            PoolInfo info = poolInfo == null ? null : poolInfo.Find(p => p.poolName == poolName);
-            if (info == null || info.prefab == null)
+            PoolInfo info = poolInfo.Find(p => p.poolName == poolName);
+            if (info == null)
             {
-                Debug.LogError("Invalid pool name specified: " + poolName);
+                Debug.LogError("This pool holds no prefab named " + poolName);
                 return null;
             }
             List<GameObject> pool;
@@ -39,11 +37,6 @@ namespace MarchingBytes
             GameObject go = pool.Find(g => !g.activeSelf);
             if (go == null)
             {
-                if (info.fixedSize && pool.Count >= info.poolSize)
-                {
-                    Debug.LogError("No object left in fixed-size pool " + poolName);
-                    return null;
-                }
                 go = Instantiate(info.prefab);
                 go.name = poolName;
                 pool.Add(go);

@@ -7,8 +7,10 @@ namespace HedgehogTeam.EasyTouch
 
     public class EasyTouch
     {
-        public enum GestureType { None, Tap, Drag, Swipe }
+        /// <summary>Only named by Finger's fields; no gesture reaches this machine.</summary>
+        public enum GestureType { }
 
-        public enum SwipeDirection { None, Left, Right, Up, Down }
+        /// <summary>Only named by Finger's fields.</summary>
+        public enum SwipeDirection { }
     }
 }

@@ -6,7 +6,7 @@ namespace Facebook.Unity
 {
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-    public enum HttpMethod { GET, POST }
+    public enum HttpMethod { GET }
 
     public class AccessToken
     {
@@ -66,7 +66,7 @@ namespace Facebook.Unity
             string user = Environment.GetEnvironmentVariable("FB_USER");
             if (!IsInitialized)
             {
-                result.Error = "FB.Init must be called first";
+                result.Error = "log-in asked before Init";
             }
             else if (string.IsNullOrEmpty(user))
             {
@@ -82,43 +82,18 @@ namespace Facebook.Unity
             callback(result);
         }
 
-        /// <summary>Answers the graph path "me" (with or without a leading slash) with the fields asked, id and name by default.</summary>
+        /// <summary>Answers the game's one query, "me?fields=id,name": the signed-in user's id and name.</summary>
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
         {
             Result result = new Result();
-            string[] parts = query.TrimStart('/').Split('?');
             if (!IsLoggedIn)
             {
-                result.Error = "An active access token must be used to query information about the current user.";
-            }
-            else if (parts[0] != "me")
-            {
-                result.Error = "Unsupported graph path: " + parts[0];
+                result.Error = "nobody is logged in, so there is no user to read";
             }
             else
             {
-                string fields = "id,name";
-                if (parts.Length > 1)
-                {
-                    foreach (string pair in parts[1].Split('&'))
-                    {
-                        if (pair.StartsWith("fields="))
-                        {
-                            fields = Uri.UnescapeDataString(pair.Substring(7));
-                        }
-                    }
-                }
-                foreach (string field in fields.Split(','))
-                {
-                    if (field == "id")
-                    {
-                        result.ResultDictionary["id"] = AccessToken.CurrentAccessToken.UserId;
-                    }
-                    else if (field == "name")
-                    {
-                        result.ResultDictionary["name"] = userName;
-                    }
-                }
+                result.ResultDictionary["id"] = AccessToken.CurrentAccessToken.UserId;
+                result.ResultDictionary["name"] = userName;
             }
             callback(result);
         }

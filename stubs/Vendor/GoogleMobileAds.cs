@@ -23,10 +23,9 @@ namespace GoogleMobileAds.Api
         }
     }
 
+    /// <summary>The game only hears that a reward was earned; it reads nothing of it.</summary>
     public class Reward
     {
-        public string Type;
-        public double Amount;
     }
 
     /// <summary>Shared by both formats: an ad shows once; a shown or destroyed ad can't be shown again.</summary>
@@ -55,16 +54,11 @@ namespace GoogleMobileAds.Api
             return null;
         }
 
-        protected bool Play(string format)
+        /// <summary>The game shows an ad only while CanShowAd says it may.</summary>
+        protected void Play(string format)
         {
-            if (used)
-            {
-                EngineLoop.Log("[ads] " + format + " not ready");
-                return false;
-            }
             used = true;
             EngineLoop.Log("[ads] " + format + " shown");
-            return true;
         }
 
         protected void Close()
@@ -86,10 +80,8 @@ namespace GoogleMobileAds.Api
 
         public void Show()
         {
-            if (Play("interstitial"))
-            {
-                Close();
-            }
+            Play("interstitial");
+            Close();
         }
     }
 
@@ -103,14 +95,12 @@ namespace GoogleMobileAds.Api
 
         public void Show(Action<Reward> userRewardEarnedCallback)
         {
-            if (Play("rewarded"))
+            Play("rewarded");
+            if (userRewardEarnedCallback != null)
             {
-                if (userRewardEarnedCallback != null)
-                {
-                    userRewardEarnedCallback(new Reward { Type = "reward", Amount = 1 });
-                }
-                Close();
+                userRewardEarnedCallback(new Reward());
             }
+            Close();
         }
     }
 }

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable }
+    public enum ProductType { Consumable }
 
-    public enum PurchaseFailureReason { PaymentDeclined, ProductUnavailable, Unknown }
+    public enum PurchaseFailureReason { PaymentDeclined }
 
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable }
+    public enum InitializationFailureReason { NoProductsAvailable }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
     public class ProductDefinition
     {
@@ -126,15 +126,11 @@ namespace UnityEngine.Purchasing
 
         public ProductCollection products { get; private set; }
 
+        /// <summary>The game buys only products of its own list.</summary>
         public void InitiatePurchase(string productId)
         {
             Product product = products.WithID(productId);
-            if (product == null)
-            {
-                EngineLoop.Log("[store] unknown product " + productId);
-                listener.OnPurchaseFailed(new Product(new ProductDefinition(productId), new ProductMetadata("")), PurchaseFailureReason.ProductUnavailable);
-            }
-            else if (StoreStandIn.PayForTest)
+            if (StoreStandIn.PayForTest)
             {
                 EngineLoop.Log("[store] " + productId + " paid (test)");
                 listener.ProcessPurchase(new PurchaseEventArgs(product));

@@ -18,16 +18,12 @@ namespace Spine
 
     public class TrackEntry
     {
-        public TrackEntry(int trackIndex, Animation animation, bool loop)
+        public TrackEntry(Animation animation)
         {
-            TrackIndex = trackIndex;
             Animation = animation;
-            Loop = loop;
         }
 
-        public int TrackIndex { get; private set; }
         public Animation Animation { get; private set; }
-        public bool Loop { get; private set; }
     }
 
     public class AnimationState
@@ -43,7 +39,7 @@ namespace Spine
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            TrackEntry entry = new TrackEntry(trackIndex, new Animation(animationName), loop);
+            TrackEntry entry = new TrackEntry(new Animation(animationName));
             tracks[trackIndex] = entry;
             if (!loop)
             {
@@ -73,18 +69,16 @@ namespace Spine.Unity
     {
     }
 
-    public class SkeletonGraphic : MaskableGraphic
+    public class SkeletonGraphic : Graphic
     {
-        public SkeletonDataAsset skeletonDataAsset;
-
         /// <summary>Kept outside the component so a clone (Instantiate copies fields) gets its own state.</summary>
         private static readonly ConditionalWeakTable<SkeletonGraphic, AnimationState> states = new ConditionalWeakTable<SkeletonGraphic, AnimationState>();
 
         public AnimationState AnimationState { get { return states.GetValue(this, g => new AnimationState()); } }
 
+        /// <summary>The skeleton only shapes what is drawn; Initialize(true) starts its fresh state.</summary>
         public void SetSkeletonDataAsset(SkeletonDataAsset asset)
         {
-            skeletonDataAsset = asset;
         }
 
         /// <summary>With overwrite, starts a fresh AnimationState (no tracks, no listeners), as Spine does.</summary>
