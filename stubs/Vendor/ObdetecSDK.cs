@@ -1,8 +1,7 @@
+// Stand-in for the Obdetec analytics SDK (ObdetecSDK): each rewarded-video request is logged as one analytics line.
 using Firebase.Analytics;
 
-/// <summary>
-/// Analytics SDK facade: logs each rewarded-video request with whether a video was ready.
-/// </summary>
+/// <summary>Logs each rewarded-video request with whether a video was ready.</summary>
 public static class ObdetecSDK
 {
     public static void OnRewardRequest(string placement, bool isReady)
