@@ -81,7 +81,8 @@ public class AdBoostController : MonoBehaviour
     void UpdateCount()
     {
         BoostManager boost = BoostManager._instance;
-        int count = Mathf.CeilToInt(boost.timeLeft[(int)BoostManager.BoostType.COIN] / boost.boostTime[(int)BoostManager.BoostType.COIN]);
+        int count = Mathf.CeilToInt(boost.timeLeft[(int)BoostManager.BoostType.COIN]
+            / boost.boostTime[(int)BoostManager.BoostType.COIN]);
         if (count != ActiveEventCount)
         {
             Constant.SetIntPref("Boost_Count", count);

@@ -87,7 +87,8 @@ public class BoostManager : MonoBehaviour
     void Hit(float damage)
     {
         MonsterEventData monster = GameManager.instance.MonsterEvent;
-        if (monster != null && monster.canTakeDamage && monster.enemy != null && monster.enemy.gameObject.activeInHierarchy && monster.enemy.hp > 0)
+        if (monster != null && monster.canTakeDamage && monster.enemy != null && monster.enemy.gameObject.activeInHierarchy
+            && monster.enemy.hp > 0)
         {
             monster.enemy.TakeDamage(damage);
         }

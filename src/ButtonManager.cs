@@ -29,7 +29,8 @@ public class ButtonManager : MonoBehaviour
         avatar.Init(data);
         textName.text = data.name;
         starPoints.sizeDelta = new Vector2(data.manage * 21, 23);
-        string name = data.type == ManagerData.TYPE.EPIC ? "ui_card_epic" : data.type == ManagerData.TYPE.RARE ? "ui_card_rare" : "ui_card_common";
+        string name = data.type == ManagerData.TYPE.EPIC ? "ui_card_epic"
+            : data.type == ManagerData.TYPE.RARE ? "ui_card_rare" : "ui_card_common";
         rarelity.sprite = GameManager.instance.gameAtlas.GetSprite(name + "_2");
         rarelity1.sprite = GameManager.instance.gameAtlas.GetSprite(name + "_1");
         UpdateStatus();

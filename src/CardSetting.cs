@@ -17,8 +17,20 @@ public class CardSetting
     public static CardSetting GenerateData(ManagerData.TYPE type, int star = 0)
     {
         int min = 1, max = 2, hp = 10, control = 3;
-        if (type == ManagerData.TYPE.RARE) { min = 2; max = 4; hp = 15; control = 6; }
-        else if (type == ManagerData.TYPE.EPIC) { min = 4; max = 5; hp = 22; control = 10; }
+        if (type == ManagerData.TYPE.RARE)
+        {
+            min = 2;
+            max = 4;
+            hp = 15;
+            control = 6;
+        }
+        else if (type == ManagerData.TYPE.EPIC)
+        {
+            min = 4;
+            max = 5;
+            hp = 22;
+            control = 10;
+        }
         CardSetting setting = new CardSetting();
         setting.star = star <= 0 ? Random.Range(min, max + 1) : Mathf.Clamp(star, min, max);
         setting.healthBase = hp + Random.Range(0, 6) + setting.star;

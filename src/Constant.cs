@@ -12,12 +12,35 @@ public static class Constant
     public const int TOTAL_ROOM = 65;
     static readonly string[] UNITS = { "", "K", "M", "B", "T" };
 
-    public static int GetIntPref(string key, int def = 0) { return PlayerPrefs.GetInt(key, def); }
-    public static void SetIntPref(string key, int value) { PlayerPrefs.SetInt(key, value); }
-    public static bool GetBoolPref(string key, bool def) { return PlayerPrefs.GetInt(key, def ? 1 : 0) != 0; }
-    public static void SetBoolPref(string key, bool value) { PlayerPrefs.SetInt(key, value ? 1 : 0); }
-    public static string GetStringPref(string key, string def = "") { return PlayerPrefs.GetString(key, def); }
-    public static void SetStringPref(string key, string value) { PlayerPrefs.SetString(key, value); }
+    public static int GetIntPref(string key, int def = 0)
+    {
+        return PlayerPrefs.GetInt(key, def);
+    }
+
+    public static void SetIntPref(string key, int value)
+    {
+        PlayerPrefs.SetInt(key, value);
+    }
+
+    public static bool GetBoolPref(string key, bool def)
+    {
+        return PlayerPrefs.GetInt(key, def ? 1 : 0) != 0;
+    }
+
+    public static void SetBoolPref(string key, bool value)
+    {
+        PlayerPrefs.SetInt(key, value ? 1 : 0);
+    }
+
+    public static string GetStringPref(string key, string def = "")
+    {
+        return PlayerPrefs.GetString(key, def);
+    }
+
+    public static void SetStringPref(string key, string value)
+    {
+        PlayerPrefs.SetString(key, value);
+    }
 
     public static double GetDoublePref(string key, double def = 0)
     {
@@ -25,7 +48,10 @@ public static class Constant
         return double.TryParse(GetStringPref(key), NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : def;
     }
 
-    public static void SetDoublePref(string key, double value) { SetStringPref(key, value.ToString("R", CultureInfo.InvariantCulture)); }
+    public static void SetDoublePref(string key, double value)
+    {
+        SetStringPref(key, value.ToString("R", CultureInfo.InvariantCulture));
+    }
 
     /// <summary>Server time once TimeController has it, else the device clock.</summary>
     public static DateTime GetTimeNow()
@@ -36,20 +62,40 @@ public static class Constant
 
     public static void LogFirebaseEvent(string name, params Parameter[] p)
     {
-        if (p == null || p.Length == 0) FirebaseAnalytics.LogEvent(name);
-        else FirebaseAnalytics.LogEvent(name, p);
+        if (p == null || p.Length == 0)
+        {
+            FirebaseAnalytics.LogEvent(name);
+        }
+        else
+        {
+            FirebaseAnalytics.LogEvent(name, p);
+        }
     }
 
-    public static void LogUserProperty(string name, string value) { FirebaseAnalytics.SetUserProperty(name, value); }
+    public static void LogUserProperty(string name, string value)
+    {
+        FirebaseAnalytics.SetUserProperty(name, value);
+    }
 
     /// <summary>1234 → "1.23K", 999 → "999"; units K, M, B, T, then aa, ab, ...</summary>
     public static string ToDoubleString(double value)
     {
-        if (value < 0) return "-" + ToDoubleString(-value);
-        if (value < 1000) return Math.Floor(value).ToString("0", CultureInfo.InvariantCulture);
+        if (value < 0)
+        {
+            return "-" + ToDoubleString(-value);
+        }
+        if (value < 1000)
+        {
+            return Math.Floor(value).ToString("0", CultureInfo.InvariantCulture);
+        }
         int n = 0;
-        while (value >= 1000 && n < 700) { value /= 1000; n++; }
-        string unit = n < UNITS.Length ? UNITS[n] : "" + (char)('a' + (n - UNITS.Length) / 26) + (char)('a' + (n - UNITS.Length) % 26);
+        while (value >= 1000 && n < 700)
+        {
+            value /= 1000;
+            n++;
+        }
+        string unit = n < UNITS.Length ? UNITS[n]
+            : "" + (char)('a' + (n - UNITS.Length) / 26) + (char)('a' + (n - UNITS.Length) % 26);
         return (Math.Floor(value * 100) / 100).ToString("0.##", CultureInfo.InvariantCulture) + unit;
     }
 
@@ -73,7 +119,10 @@ public static class Constant
     {
         for (int i = START_ROOM.Length - 1; i >= 0; i--)
         {
-            if (globalRoomIndex >= START_ROOM[i]) return i;
+            if (globalRoomIndex >= START_ROOM[i])
+            {
+                return i;
+            }
         }
         return 0;
     }

@@ -20,7 +20,10 @@ public static class CustomLocalization
                 foreach (string line in asset.text.Split('\n'))
                 {
                     int eq = line.IndexOf('=');
-                    if (eq > 0) table[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).TrimEnd('\r').Replace("\\n", "\n");
+                    if (eq > 0)
+                    {
+                        table[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).TrimEnd('\r').Replace("\\n", "\n");
+                    }
                 }
             }
         }

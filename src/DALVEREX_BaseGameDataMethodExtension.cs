@@ -20,7 +20,10 @@ public static class DALVEREX_BaseGameDataMethodExtension
         {
             foreach (DALVEREX_AdsLimited item in list)
             {
-                if (item.adsPosition == position) return item.limitedAds;
+                if (item.adsPosition == position)
+                {
+                    return item.limitedAds;
+                }
             }
         }
         return 4;
@@ -32,7 +35,8 @@ public static class DALVEREX_BaseGameDataMethodExtension
         int roll = Random.Range(0, 100);
         int epic = Mathf.Min(3 + maxDay / 2, 15);
         int rare = Mathf.Min(20 + maxDay * 2, 45);
-        ManagerData.TYPE type = roll < epic ? ManagerData.TYPE.EPIC : roll < epic + rare ? ManagerData.TYPE.RARE : ManagerData.TYPE.COMMON;
+        ManagerData.TYPE type = roll < epic ? ManagerData.TYPE.EPIC
+            : roll < epic + rare ? ManagerData.TYPE.RARE : ManagerData.TYPE.COMMON;
         return new KeyValuePair<ManagerData.TYPE, int>(type, CardSetting.GenerateData(type).star);
     }
 
@@ -43,13 +47,16 @@ public static class DALVEREX_BaseGameDataMethodExtension
         return now <= 0 ? 100 : (DALVEREX_FormulaSystem.RoomIncome(roomIndex, nextLevel) / now - 1) * 100;
     }
 
-    public static void AbilityGuardianRandom(this KeyValuePair<ManagerData.TYPE, int> typeStar, out KeyValuePair<ManagerData.TYPE_ABILITY, float> a)
+    public static void AbilityGuardianRandom(this KeyValuePair<ManagerData.TYPE, int> typeStar,
+        out KeyValuePair<ManagerData.TYPE_ABILITY, float> a)
     {
-        a = new KeyValuePair<ManagerData.TYPE_ABILITY, float>(RandomAbility(ManagerData.TYPE_ABILITY.NONE), 50 * typeStar.Value + Random.Range(0, 51));
+        a = new KeyValuePair<ManagerData.TYPE_ABILITY, float>(RandomAbility(ManagerData.TYPE_ABILITY.NONE),
+            50 * typeStar.Value + Random.Range(0, 51));
     }
 
     /// <summary>Two different abilities; the second is weaker.</summary>
-    public static void AbilityGuardianRandom(this KeyValuePair<ManagerData.TYPE, int> typeStar, out KeyValuePair<ManagerData.TYPE_ABILITY, float> a, out KeyValuePair<ManagerData.TYPE_ABILITY, float> b)
+    public static void AbilityGuardianRandom(this KeyValuePair<ManagerData.TYPE, int> typeStar,
+        out KeyValuePair<ManagerData.TYPE_ABILITY, float> a, out KeyValuePair<ManagerData.TYPE_ABILITY, float> b)
     {
         typeStar.AbilityGuardianRandom(out a);
         b = new KeyValuePair<ManagerData.TYPE_ABILITY, float>(RandomAbility(a.Key), 20 * typeStar.Value + Random.Range(0, 31));

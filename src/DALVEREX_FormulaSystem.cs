@@ -8,9 +8,15 @@ public static class DALVEREX_FormulaSystem
 {
     public const int MAX_LEVEL = 500;
 
-    public static double RoomBase(int globalRoomIndex) { return Math.Pow(2.5, globalRoomIndex); }
+    public static double RoomBase(int globalRoomIndex)
+    {
+        return Math.Pow(2.5, globalRoomIndex);
+    }
 
-    public static int GetStar(int level) { return Math.Min(Math.Max(level, 0) / 100, 5); }
+    public static int GetStar(int level)
+    {
+        return Math.Min(Math.Max(level, 0) / 100, 5);
+    }
 
     public static double RoomIncome(int globalRoomIndex, int level)
     {
@@ -30,7 +36,10 @@ public static class DALVEREX_FormulaSystem
         return 5 * UpgradePrice(globalRoomIndex, level, 1);
     }
 
-    public static double UnlockPrice(int globalRoomIndex) { return 100 * RoomBase(globalRoomIndex); }
+    public static double UnlockPrice(int globalRoomIndex)
+    {
+        return 100 * RoomBase(globalRoomIndex);
+    }
 
     /// <summary>Prisoners held by a room: (index + 1) × (level + 10 × stars); 0 while locked.</summary>
     public static double ResetSystemGeneratorTotalPrisoner(int globalRoomIndex, int level)

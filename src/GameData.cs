@@ -25,7 +25,10 @@ public class GameData
     {
         string json = Constant.GetStringPref("manager_data", string.Empty);
         listManagerData = string.IsNullOrEmpty(json) ? new DataValue() : JsonUtility.FromJson<DataValue>(json);
-        if (listManagerData.listManager == null) listManagerData.listManager = new System.Collections.Generic.List<ManagerData>();
+        if (listManagerData.listManager == null)
+        {
+            listManagerData.listManager = new System.Collections.Generic.List<ManagerData>();
+        }
     }
 
     public void SaveManager()

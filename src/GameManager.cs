@@ -68,16 +68,38 @@ public class GameManager : MonoBehaviour
     readonly List<GameObject> popups = new List<GameObject>();
     float dayTime, saveTime, checkTime;
 
-    public int Day { get { return Constant.GetIntPref("Day", 1); } }
-    public bool isAutoPack { get { return Constant.GetBoolPref("auto_pack", false); } set { Constant.SetBoolPref("auto_pack", value); } }
-    public int gunPackLevel { get { return Constant.GetIntPref("gun_pack_level", 0); } set { Constant.SetIntPref("gun_pack_level", value); } }
+    public int Day
+    {
+        get { return Constant.GetIntPref("Day", 1); }
+    }
+
+    public bool isAutoPack
+    {
+        get { return Constant.GetBoolPref("auto_pack", false); }
+        set { Constant.SetBoolPref("auto_pack", value); }
+    }
+
+    public int gunPackLevel
+    {
+        get { return Constant.GetIntPref("gun_pack_level", 0); }
+        set { Constant.SetIntPref("gun_pack_level", value); }
+    }
 
     void Awake()
     {
         instance = this;
-        if (gameAtlas == null) gameAtlas = new SpriteAtlas();
-        if (buttonGray == null || buttonGray.Length == 0) buttonGray = Sprites("ui_button_gray", 8);
-        if (iconSkill == null || iconSkill.Length == 0) iconSkill = Sprites("icon_skill", (int)ManagerData.TYPE_ABILITY.MAX);
+        if (gameAtlas == null)
+        {
+            gameAtlas = new SpriteAtlas();
+        }
+        if (buttonGray == null || buttonGray.Length == 0)
+        {
+            buttonGray = Sprites("ui_button_gray", 8);
+        }
+        if (iconSkill == null || iconSkill.Length == 0)
+        {
+            iconSkill = Sprites("icon_skill", (int)ManagerData.TYPE_ABILITY.MAX);
+        }
         Splash.CountSession();
         TimeController.GetInstance();
     }
@@ -86,7 +108,10 @@ public class GameManager : MonoBehaviour
     Sprite[] Sprites(string name, int count)
     {
         Sprite[] sprites = new Sprite[count];
-        for (int i = 0; i < count; i++) sprites[i] = gameAtlas.GetSprite(name + "_" + i);
+        for (int i = 0; i < count; i++)
+        {
+            sprites[i] = gameAtlas.GetSprite(name + "_" + i);
+        }
         return sprites;
     }
 
@@ -94,7 +119,10 @@ public class GameManager : MonoBehaviour
     {
         VangManager.GetInstance().Load();
         GameData.GetInstance().Load();
-        for (int i = 0; i < listMine.Length; i++) listMine[i].Setup(i);
+        for (int i = 0; i < listMine.Length; i++)
+        {
+            listMine[i].Setup(i);
+        }
         dayTime = Constant.GetIntPref("day_time", 0);
         OnChangeMine(Mathf.Clamp(Constant.GetIntPref("current_mine", 0), 0, listMine.Length - 1));
         if (Constant.GetBoolPref("free_boost_tut", false) && !Constant.GetBoolPref("time_event", false))
@@ -104,8 +132,14 @@ public class GameManager : MonoBehaviour
         bool offline = CheckOffline();
         popupDailyReward.gameObject.SetActive(true);
         popupDailyReward.Init();
-        if (!offline) popupUpdate.Check();
-        if (startTab != BottomButton.TAB.MINE) Invoke("OpenStartTab", 0.1f);
+        if (!offline)
+        {
+            popupUpdate.Check();
+        }
+        if (startTab != BottomButton.TAB.MINE)
+        {
+            Invoke("OpenStartTab", 0.1f);
+        }
     }
 
     void OpenStartTab()
@@ -119,16 +153,31 @@ public class GameManager : MonoBehaviour
     bool CheckOffline()
     {
         long ticks;
-        if (!long.TryParse(Constant.GetStringPref("quit_time", string.Empty), out ticks)) return false;
+        if (!long.TryParse(Constant.GetStringPref("quit_time", string.Empty), out ticks))
+        {
+            return false;
+        }
         double away = (DateTime.UtcNow - new DateTime(ticks, DateTimeKind.Utc)).TotalSeconds;
         SaveQuitTime();
-        if (away < 60) return false;
+        if (away < 60)
+        {
+            return false;
+        }
         int second = (int)Math.Min(away, OFFLINE_MAX);
-        foreach (ManagerData m in GameData.GetInstance().listManagerData.listManager) m.GainExpOffline(second);
+        foreach (ManagerData m in GameData.GetInstance().listManagerData.listManager)
+        {
+            m.GainExpOffline(second);
+        }
         GameData.GetInstance().SaveManager();
         double perSecond = 0;
-        foreach (Mine mine in listMine) perSecond += mine.GetVangPerSecondOffline();
-        if (perSecond <= 0) return false;
+        foreach (Mine mine in listMine)
+        {
+            perSecond += mine.GetVangPerSecondOffline();
+        }
+        if (perSecond <= 0)
+        {
+            return false;
+        }
         popupOffline.Init(second, perSecond * second, OFFLINE_MAX);
         return true;
     }
@@ -171,18 +220,31 @@ public class GameManager : MonoBehaviour
         {
             coinTime -= 1;
             double income = GetCurrentIncome();
-            if (income > 0) Mission.MineCoin(income);
+            if (income > 0)
+            {
+                Mission.MineCoin(income);
+            }
         }
         dayTime += Time.deltaTime;
-        if (dayTime >= DAY_LENGTH) NextDay();
+        if (dayTime >= DAY_LENGTH)
+        {
+            NextDay();
+        }
         if (Time.realtimeSinceStartup - saveTime >= 5)
         {
             saveTime = Time.realtimeSinceStartup;
             SaveQuitTime();
             GameData.GetInstance().SaveManager();
         }
-        if (MonsterEvent != null) UpdateMonster();
-        else if (CanActiveEvent && !tutorialView.gameObject.activeSelf && Constant.GetBoolPref("time_event", false) && Constant.GetIntPref("event_day", 0) < Day) StartTimeEvent();
+        if (MonsterEvent != null)
+        {
+            UpdateMonster();
+        }
+        else if (CanActiveEvent && !tutorialView.gameObject.activeSelf && Constant.GetBoolPref("time_event", false)
+            && Constant.GetIntPref("event_day", 0) < Day)
+        {
+            StartTimeEvent();
+        }
         checkTime += Time.deltaTime;
         if (checkTime >= 1)
         {
@@ -201,23 +263,41 @@ public class GameManager : MonoBehaviour
         ShowMessage(textDay.text = CustomLocalization.Get("day").Replace("[VALUE]", day.ToString()));
     }
 
-    /// <summary>Starts the later tutorials when their turn comes: recruiting from day 4, the reset once it pays 10 medals.</summary>
+    /// <summary>
+    /// Starts the later tutorials when their turn comes: recruiting from day 4, the reset once it pays 10 medals.
+    /// </summary>
     void CheckTutorials()
     {
-        if (tutorialView.gameObject.activeSelf || MonsterEvent != null || popupChestOpen.gameObject.activeSelf) return;
-        if (!Constant.GetBoolPref("manager_tut", false)) StartManagerTut();
-        else if (!Constant.GetBoolPref("reset_tut", false) && Constant.GetResetRewardValue(Constant.GetTotalPrisonAllMine()) >= 10) tutorialView.StartTutReset();
+        if (tutorialView.gameObject.activeSelf || MonsterEvent != null || popupChestOpen.gameObject.activeSelf)
+        {
+            return;
+        }
+        if (!Constant.GetBoolPref("manager_tut", false))
+        {
+            StartManagerTut();
+        }
+        else if (!Constant.GetBoolPref("reset_tut", false)
+            && Constant.GetResetRewardValue(Constant.GetTotalPrisonAllMine()) >= 10)
+        {
+            tutorialView.StartTutReset();
+        }
     }
 
     public void StartManagerTut()
     {
-        if (Day >= 4 && Constant.GetBoolPref("monster_tut", false)) tutorialView.StartTutManager();
+        if (Day >= 4 && Constant.GetBoolPref("monster_tut", false))
+        {
+            tutorialView.StartTutManager();
+        }
     }
 
     public void SetPopup(GameObject popup)
     {
         popups.Remove(popup);
-        if (popup.activeSelf) popups.Add(popup);
+        if (popup.activeSelf)
+        {
+            popups.Add(popup);
+        }
     }
 
     public void RemovePopup(GameObject popup)
@@ -227,14 +307,20 @@ public class GameManager : MonoBehaviour
 
     public void ClearAllPopups()
     {
-        foreach (GameObject popup in popups) popup.SetActive(false);
+        foreach (GameObject popup in popups)
+        {
+            popup.SetActive(false);
+        }
         popups.Clear();
     }
 
     /// <summary>Back key: closes the popup opened last.</summary>
     public void OnBack()
     {
-        if (popups.Count == 0) return;
+        if (popups.Count == 0)
+        {
+            return;
+        }
         GameObject popup = popups[popups.Count - 1];
         popups.RemoveAt(popups.Count - 1);
         popup.SetActive(false);
@@ -260,7 +346,10 @@ public class GameManager : MonoBehaviour
     /// <summary>Shows mine m; mine m > 0 opens once the last room of mine m - 1 is unlocked.</summary>
     public void OnChangeMine(int m)
     {
-        if (m < 0 || m >= listMine.Length) return;
+        if (m < 0 || m >= listMine.Length)
+        {
+            return;
+        }
         if (m > 0 && !RoomController.IsUnlock(Constant.START_ROOM[m] - 1))
         {
             ShowMessage(CustomLocalization.Get("mine_locked"));
@@ -268,7 +357,10 @@ public class GameManager : MonoBehaviour
         }
         CurrentMineIndex = m;
         Constant.SetIntPref("current_mine", m);
-        for (int i = 0; i < listMineView.Length; i++) listMineView[i].SetActive(i == m);
+        for (int i = 0; i < listMineView.Length; i++)
+        {
+            listMineView[i].SetActive(i == m);
+        }
         currentView = listMineView[m];
     }
 
@@ -297,13 +389,18 @@ public class GameManager : MonoBehaviour
     public void ResetMines()
     {
         EndMonsterEvent();
-        for (int i = 0; i < Constant.TOTAL_ROOM; i++) RoomController.SetLevel(i, i == 0 ? 1 : 0);
+        for (int i = 0; i < Constant.TOTAL_ROOM; i++)
+        {
+            RoomController.SetLevel(i, i == 0 ? 1 : 0);
+        }
         VangManager.GetInstance().TotalVang = 0;
         Mission.Progress(DALVEREX_BaseGameData.ConditionType.RESET_MINE, CurrentMineIndex + 1, 1);
         OnChangeMine(0);
     }
 
-    /// <summary>The timed monster challenge: once a day while events are on; the first goes through the free-gun tutorial.</summary>
+    /// <summary>
+    /// The timed monster challenge: once a day while events are on; the first goes through the free-gun tutorial.
+    /// </summary>
     public void ActiveTimeEvent()
     {
         Constant.SetBoolPref("time_event", true);
@@ -313,7 +410,10 @@ public class GameManager : MonoBehaviour
     void StartTimeEvent()
     {
         Constant.SetIntPref("event_day", Day);
-        if (!Constant.GetBoolPref("free_gun_tut", false)) tutorialView.StartFreeGun();
+        if (!Constant.GetBoolPref("free_gun_tut", false))
+        {
+            tutorialView.StartFreeGun();
+        }
         else
         {
             StartMonsterEvent();
@@ -334,12 +434,18 @@ public class GameManager : MonoBehaviour
     /// <summary>Spawns the day's monster in the first locked room of the mine on screen.</summary>
     public void StartMonsterEvent()
     {
-        if (MonsterEvent != null) return;
+        if (MonsterEvent != null)
+        {
+            return;
+        }
         Mine mine = listMine[CurrentMineIndex];
         int last = 0;
         for (int i = 0; i < mine.listRoom.Count; i++)
         {
-            if (!mine.listRoom[i].IsLock()) last = i;
+            if (!mine.listRoom[i].IsLock())
+            {
+                last = i;
+            }
         }
         MonsterEventData ev = new MonsterEventData();
         ev.mineID = CurrentMineIndex;
@@ -351,10 +457,19 @@ public class GameManager : MonoBehaviour
         float defence = 30;
         foreach (ManagerData m in GameData.GetInstance().listManagerData.listManager)
         {
-            if (m.CurrentMine() != CurrentMineIndex) continue;
+            if (m.CurrentMine() != CurrentMineIndex)
+            {
+                continue;
+            }
             defence += m.GetHealth();
-            if (m.abilityType == ManagerData.TYPE_ABILITY.DAMAGE_BOOST) multi += m.abilityRate;
-            if (m.abilityType1 == ManagerData.TYPE_ABILITY.DAMAGE_BOOST) multi += m.abilityRate1;
+            if (m.abilityType == ManagerData.TYPE_ABILITY.DAMAGE_BOOST)
+            {
+                multi += m.abilityRate;
+            }
+            if (m.abilityType1 == ManagerData.TYPE_ABILITY.DAMAGE_BOOST)
+            {
+                multi += m.abilityRate1;
+            }
         }
         ev.damage = 3 + Day;
         ev.hp = ev.hpMax = defence;
@@ -366,16 +481,25 @@ public class GameManager : MonoBehaviour
     /// <summary>Brings the monster's room into view; the first time, the monster tutorial runs.</summary>
     public void MoveToMonsterFight()
     {
-        if (MonsterEvent == null) return;
+        if (MonsterEvent == null)
+        {
+            return;
+        }
         listMine[MonsterEvent.mineID].MoveToRoomIndex(MonsterEvent.roomID);
-        if (!Constant.GetBoolPref("monster_tut", false)) tutorialView.StartTutMonster();
+        if (!Constant.GetBoolPref("monster_tut", false))
+        {
+            tutorialView.StartTutMonster();
+        }
     }
 
     /// <summary>A tap on the monster room: the first starts the fight, later ones hit once the monster is engaged.</summary>
     public void OnTapMonster(RoomController room)
     {
         MonsterEventData ev = MonsterEvent;
-        if (ev == null) return;
+        if (ev == null)
+        {
+            return;
+        }
         if (!ev.fighting)
         {
             ev.fighting = true;
@@ -393,14 +517,26 @@ public class GameManager : MonoBehaviour
         float bonus = 0;
         foreach (ManagerData m in GameData.GetInstance().listManagerData.listManager)
         {
-            if (m.CurrentMine() != CurrentMineIndex) continue;
-            if (m.abilityType == ManagerData.TYPE_ABILITY.DAMGETAP_BOOST) bonus += m.abilityRate;
-            if (m.abilityType1 == ManagerData.TYPE_ABILITY.DAMGETAP_BOOST) bonus += m.abilityRate1;
+            if (m.CurrentMine() != CurrentMineIndex)
+            {
+                continue;
+            }
+            if (m.abilityType == ManagerData.TYPE_ABILITY.DAMGETAP_BOOST)
+            {
+                bonus += m.abilityRate;
+            }
+            if (m.abilityType1 == ManagerData.TYPE_ABILITY.DAMGETAP_BOOST)
+            {
+                bonus += m.abilityRate1;
+            }
         }
         return bonus;
     }
 
-    /// <summary>The defence loses damage each attackTime once the monster attacks; the monster's death wins, a broken defence loses.</summary>
+    /// <summary>
+    /// The defence loses damage each attackTime once the monster attacks; the monster's death wins, a broken
+    /// defence loses.
+    /// </summary>
     void UpdateMonster()
     {
         MonsterEventData ev = MonsterEvent;
@@ -409,12 +545,21 @@ public class GameManager : MonoBehaviour
             WinMonster();
             return;
         }
-        if (!ev.canTakeDamage) return;
+        if (!ev.canTakeDamage)
+        {
+            return;
+        }
         ev.attackTimeLeft -= Time.deltaTime;
-        if (ev.attackTimeLeft > 0) return;
+        if (ev.attackTimeLeft > 0)
+        {
+            return;
+        }
         ev.attackTimeLeft += ev.attackTime;
         ev.hp -= ev.damage;
-        if (ev.hp <= 0) LoseMonster();
+        if (ev.hp <= 0)
+        {
+            LoseMonster();
+        }
     }
 
     void WinMonster()
@@ -424,7 +569,10 @@ public class GameManager : MonoBehaviour
         dayStatus = 1;
         Mission.Progress(DALVEREX_BaseGameData.ConditionType.FIGHT_MONSTER, day, 1);
         List<KeyValuePair<ManagerData.TYPE, int>> cards = new List<KeyValuePair<ManagerData.TYPE, int>>();
-        if (day % 5 == 0) cards.Add(DALVEREX_BaseGameDataMethodExtension.GuardianApplyRandomGuardian(day));
+        if (day % 5 == 0)
+        {
+            cards.Add(DALVEREX_BaseGameDataMethodExtension.GuardianApplyRandomGuardian(day));
+        }
         popupChestOpen.InitDayReward(Math.Max(1, GetCurrentIncome()) * 120, 5, cards, day % 5 == 0 ? 5 : 0, day % 5 == 0);
     }
 
@@ -436,8 +584,14 @@ public class GameManager : MonoBehaviour
 
     void EndMonsterEvent()
     {
-        if (MonsterEvent == null) return;
-        if (MonsterEvent.enemy.hp > 0) MyPool.DespawnObj("Mine", MonsterEvent.enemy.transform);
+        if (MonsterEvent == null)
+        {
+            return;
+        }
+        if (MonsterEvent.enemy.hp > 0)
+        {
+            MyPool.DespawnObj("Mine", MonsterEvent.enemy.transform);
+        }
         MonsterEvent = null;
     }
 }

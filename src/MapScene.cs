@@ -18,7 +18,10 @@ namespace Cat_Wars
 
         public void OnChangeScene(BottomButton.TAB tab)
         {
-            if (tab == BottomButton.TAB.MAP) return;
+            if (tab == BottomButton.TAB.MAP)
+            {
+                return;
+            }
             GameManager.startTab = tab;
             SceneManager.LoadScene("SampleScene");
         }

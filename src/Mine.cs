@@ -27,14 +27,20 @@ public class Mine : MonoBehaviour
     /// <summary>Brings this mine on screen with that room (local index) in view.</summary>
     public void MoveToRoomIndex(int localRoomIndex)
     {
-        if (GameManager.CurrentMineIndex != mineIndex) GameManager.instance.OnChangeMine(mineIndex);
+        if (GameManager.CurrentMineIndex != mineIndex)
+        {
+            GameManager.instance.OnChangeMine(mineIndex);
+        }
         focusRoom = Mathf.Clamp(localRoomIndex, 0, listRoom.Count - 1);
     }
 
     public double GetCurrentIncome()
     {
         double sum = 0;
-        foreach (RoomController room in listRoom) sum += room.GetCurrentProduction();
+        foreach (RoomController room in listRoom)
+        {
+            sum += room.GetCurrentProduction();
+        }
         return sum;
     }
 
@@ -42,7 +48,10 @@ public class Mine : MonoBehaviour
     public double GetVangPerSecondOffline()
     {
         double sum = 0;
-        foreach (RoomController room in listRoom) sum += room.GetBaseProduction();
+        foreach (RoomController room in listRoom)
+        {
+            sum += room.GetBaseProduction();
+        }
         return sum;
     }
 }

@@ -25,7 +25,10 @@ public class Miner : MonoBehaviour
 
     public void PlayAnimation(string name)
     {
-        if (anim != null) anim.Play(name);
+        if (anim != null)
+        {
+            anim.Play(name);
+        }
     }
 
     public void ChangeMovePos(Vector3 des)
@@ -59,23 +62,41 @@ public class Miner : MonoBehaviour
     public virtual void OnMoveUpdate()
     {
         rotation = destination.x >= transform.localPosition.x ? 1 : -1;
-        if (model != null) model.localScale = new Vector3(rotation, 1, 1);
+        if (model != null)
+        {
+            model.localScale = new Vector3(rotation, 1, 1);
+        }
         MoveToDes();
         walkTime -= Time.deltaTime;
-        if (walkTime <= 0) Work();
-        else if (transform.localPosition == destination) ChangeMovePos(new Vector3(Random.Range(-0.8f, 0.8f), Random.Range(-0.3f, zBase), 0));
+        if (walkTime <= 0)
+        {
+            Work();
+        }
+        else if (transform.localPosition == destination)
+        {
+            ChangeMovePos(new Vector3(Random.Range(-0.8f, 0.8f), Random.Range(-0.3f, zBase), 0));
+        }
     }
 
     public virtual void OnWorkdUpdate()
     {
         timeMove -= Time.deltaTime * animationSpeed;
-        if (timeMove <= 0) BackToMove();
+        if (timeMove <= 0)
+        {
+            BackToMove();
+        }
     }
 
     void Update()
     {
         animationSpeed = BoostManager.IsBoost(BoostManager.BoostType.COIN) ? 2 : 1;
-        if (state == STATE.MOVE) OnMoveUpdate();
-        else if (state == STATE.WORK) OnWorkdUpdate();
+        if (state == STATE.MOVE)
+        {
+            OnMoveUpdate();
+        }
+        else if (state == STATE.WORK)
+        {
+            OnWorkdUpdate();
+        }
     }
 }

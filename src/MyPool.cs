@@ -26,7 +26,13 @@ public static class MyPool
     public static void DespawnObj(string poolGroupName, Transform obj)
     {
         EasyObjectPool pool = Find(poolGroupName);
-        if (pool != null) pool.ReturnObjectToPool(obj.gameObject);
-        else obj.gameObject.SetActive(false);
+        if (pool != null)
+        {
+            pool.ReturnObjectToPool(obj.gameObject);
+        }
+        else
+        {
+            obj.gameObject.SetActive(false);
+        }
     }
 }

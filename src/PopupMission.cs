@@ -33,12 +33,16 @@ public class PopupMission : MonoBehaviour
 
     void Refresh()
     {
-        if (mission == null) return;
+        if (mission == null)
+        {
+            return;
+        }
         mission.GetCurrentProcess();
         textDes.text = mission.GetDescription();
         textProcess.text = mission.GetTextProcess();
         process.fillAmount = mission.GetProcess();
-        textReward.text = "+" + Constant.ToDoubleString(mission.number) + " " + CustomLocalization.Get("total_" + mission.rewardType.ToString().ToLower());
+        textReward.text = "+" + Constant.ToDoubleString(mission.number) + " "
+            + CustomLocalization.Get("total_" + mission.rewardType.ToString().ToLower());
         btClaim.SetActive(mission.IsComplete() && !mission.IsClaim());
     }
 

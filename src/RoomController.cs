@@ -1,6 +1,4 @@
 using UnityEngine;
-using F = DALVEREX_FormulaSystem;
-using CT = DALVEREX_BaseGameData.ConditionType;
 
 /// <summary>
 /// One room (cell). Its level lives in pref "room_level" + index (0 = locked; room 0 starts at 1).
@@ -39,11 +37,20 @@ public class RoomController : MonoBehaviour
         }
     }
 
-    public bool IsLock() { return !IsUnlock(index); }
+    public bool IsLock()
+    {
+        return !IsUnlock(index);
+    }
 
-    public int GetUpgradeTime() { return GetLevel(index); }
+    public int GetUpgradeTime()
+    {
+        return GetLevel(index);
+    }
 
-    public int GetLocalIndex() { return index - Constant.START_ROOM[Constant.GetMineOfRoom(index)]; }
+    public int GetLocalIndex()
+    {
+        return index - Constant.START_ROOM[Constant.GetMineOfRoom(index)];
+    }
 
     public ManagerData GetManagerData
     {
@@ -51,22 +58,37 @@ public class RoomController : MonoBehaviour
         {
             foreach (ManagerData m in GameData.GetInstance().listManagerData.listManager)
             {
-                if (m.roomIndex == index && index >= 0) return m;
+                if (m.roomIndex == index && index >= 0)
+                {
+                    return m;
+                }
             }
             return null;
         }
     }
 
-    public double GetPrisoner() { return F.ResetSystemGeneratorTotalPrisoner(index, GetUpgradeTime()); }
+    public double GetPrisoner()
+    {
+        return DALVEREX_FormulaSystem.ResetSystemGeneratorTotalPrisoner(index, GetUpgradeTime());
+    }
 
     /// <summary>Guardian bonus: +1% per control point, plus its INCOME_BOOST rates.</summary>
     float GuardianMulti()
     {
         ManagerData m = GetManagerData;
-        if (m == null) return 1;
+        if (m == null)
+        {
+            return 1;
+        }
         float multi = 1 + m.GetControl() / 100f;
-        if (m.abilityType == ManagerData.TYPE_ABILITY.INCOME_BOOST) multi += m.abilityRate;
-        if (m.abilityType1 == ManagerData.TYPE_ABILITY.INCOME_BOOST) multi += m.abilityRate1;
+        if (m.abilityType == ManagerData.TYPE_ABILITY.INCOME_BOOST)
+        {
+            multi += m.abilityRate;
+        }
+        if (m.abilityType1 == ManagerData.TYPE_ABILITY.INCOME_BOOST)
+        {
+            multi += m.abilityRate1;
+        }
         return multi;
     }
 
@@ -76,14 +98,21 @@ public class RoomController : MonoBehaviour
         return GuardianMulti() * (BoostManager.IsBoost(BoostManager.BoostType.COIN) ? 2 : 1);
     }
 
-    public double GetBaseProduction() { return F.RoomIncome(index, GetUpgradeTime()) * GuardianMulti(); }
+    public double GetBaseProduction()
+    {
+        return DALVEREX_FormulaSystem.RoomIncome(index, GetUpgradeTime()) * GuardianMulti();
+    }
 
-    public double GetCurrentProduction() { return F.RoomIncome(index, GetUpgradeTime()) * GetMultiValue(); }
+    public double GetCurrentProduction()
+    {
+        return DALVEREX_FormulaSystem.RoomIncome(index, GetUpgradeTime()) * GetMultiValue();
+    }
 
     /// <summary>Levels the next upgrade tap buys: the UpgradeType step, stopping below the next star tier.</summary>
     int GetStepCount(int level)
     {
-        int step = GameManager.instance.UpgradeType == GameManager.UPGRADE_TYPE.X100 ? 100 : GameManager.instance.UpgradeType == GameManager.UPGRADE_TYPE.X10 ? 10 : 1;
+        int step = GameManager.instance.UpgradeType == GameManager.UPGRADE_TYPE.X100 ? 100
+            : GameManager.instance.UpgradeType == GameManager.UPGRADE_TYPE.X10 ? 10 : 1;
         return Mathf.Min(step, (level / 100 + 1) * 100 - 1 - level);
     }
 
@@ -102,34 +131,43 @@ public class RoomController : MonoBehaviour
     void SetLevelAndCount(int level)
     {
         SetLevel(index, level);
-        Mission.Progress(CT.UPGRADE_ROOM, index, level, false);
+        Mission.Progress(DALVEREX_BaseGameData.ConditionType.UPGRADE_ROOM, index, level, false);
     }
 
     /// <summary>Upgrade tap: pays and adds the step; at a star tier (99, 199, ...) opens PopupPromote instead.</summary>
     public void OnUpgradeRoom()
     {
         int level = GetUpgradeTime();
-        if (level <= 0) return;
-        if (level >= F.MAX_LEVEL)
+        if (level <= 0)
+        {
+            return;
+        }
+        if (level >= DALVEREX_FormulaSystem.MAX_LEVEL)
         {
             GameManager.instance.ShowMessage(CustomLocalization.Get("max_level"));
             return;
         }
         if ((level + 1) % 100 == 0)
         {
-            GameManager.instance.popupPromote.Init(this, F.PromotePrice(index, level));
+            GameManager.instance.popupPromote.Init(this, DALVEREX_FormulaSystem.PromotePrice(index, level));
             return;
         }
         int count = GetStepCount(level);
-        if (Pay(F.UpgradePrice(index, level, count))) SetLevelAndCount(level + count);
+        if (Pay(DALVEREX_FormulaSystem.UpgradePrice(index, level, count)))
+        {
+            SetLevelAndCount(level + count);
+        }
     }
 
     /// <summary>The star-tier upgrade PopupPromote confirms.</summary>
     public void OnUpgradeRoom1()
     {
         int level = GetUpgradeTime();
-        if (level <= 0 || (level + 1) % 100 != 0) return;
-        if (Pay(F.PromotePrice(index, level)))
+        if (level <= 0 || (level + 1) % 100 != 0)
+        {
+            return;
+        }
+        if (Pay(DALVEREX_FormulaSystem.PromotePrice(index, level)))
         {
             SetLevelAndCount(level + 1);
             SoundManager.PlaySound("victory");
@@ -139,7 +177,10 @@ public class RoomController : MonoBehaviour
     /// <summary>Unlocks this room when the one before it is open and no monster blocks it.</summary>
     public void OnUnlockClick()
     {
-        if (!IsLock()) return;
+        if (!IsLock())
+        {
+            return;
+        }
         if (index > 0 && !IsUnlock(index - 1))
         {
             GameManager.instance.ShowMessage(CustomLocalization.Get("unlock_previous"));
@@ -150,16 +191,22 @@ public class RoomController : MonoBehaviour
             GameManager.instance.ShowMessage(CustomLocalization.Get("monster_block"));
             return;
         }
-        if (!Pay(F.UnlockPrice(index))) return;
+        if (!Pay(DALVEREX_FormulaSystem.UnlockPrice(index)))
+        {
+            return;
+        }
         SetLevel(index, 1);
         int mine = Constant.GetMineOfRoom(index);
         if (mine > 0 && index == Constant.START_ROOM[mine])
         {
             Constant.SetBoolPref("mine_unlock" + mine, true);
-            Mission.Progress(CT.UNLOCK_MINE, mine + 1, 1, false);
+            Mission.Progress(DALVEREX_BaseGameData.ConditionType.UNLOCK_MINE, mine + 1, 1, false);
         }
-        Mission.Progress(CT.UNLOCK_ROOM, index, 1, false);
-        if (index == 1) GameManager.instance.tutorialView.ActiveMissionUnlockRoom3();
+        Mission.Progress(DALVEREX_BaseGameData.ConditionType.UNLOCK_ROOM, index, 1, false);
+        if (index == 1)
+        {
+            GameManager.instance.tutorialView.ActiveMissionUnlockRoom3();
+        }
     }
 
     bool IsMonsterRoom()
@@ -171,20 +218,32 @@ public class RoomController : MonoBehaviour
     /// <summary>Tap on the room: the monster room fights; an open room opens its guardian choice.</summary>
     public void RoomClick()
     {
-        if (IsMonsterRoom()) GameManager.instance.OnTapMonster(this);
-        else if (!IsLock()) GameManager.instance.popupChoseManager.Active(this);
+        if (IsMonsterRoom())
+        {
+            GameManager.instance.OnTapMonster(this);
+        }
+        else if (!IsLock())
+        {
+            GameManager.instance.popupChoseManager.Active(this);
+        }
     }
 
     public void HideHandTap()
     {
-        if (roomUI != null && roomUI.handTap != null) roomUI.handTap.SetActive(false);
+        if (roomUI != null && roomUI.handTap != null)
+        {
+            roomUI.handTap.SetActive(false);
+        }
     }
 
     /// <summary>Level-up tap, offered when the guardian's exp bar is full.</summary>
     public void OnLevelUpClick()
     {
         ManagerData m = GetManagerData;
-        if (m == null || !canLevelUp) return;
+        if (m == null || !canLevelUp)
+        {
+            return;
+        }
         Vector2 gain = m.LevelUp();
         canLevelUp = false;
         SoundManager.PlaySound("upgrade");
@@ -205,28 +264,46 @@ public class RoomController : MonoBehaviour
 
     void OnRemoveManager(int roomIndex)
     {
-        if (roomIndex == index) canLevelUp = false;
+        if (roomIndex == index)
+        {
+            canLevelUp = false;
+        }
     }
 
     /// <summary>A guardian moved into this room: any other guardian here leaves it.</summary>
     void OnChangeManager(ManagerData data)
     {
-        if (data.roomIndex != index) return;
+        if (data.roomIndex != index)
+        {
+            return;
+        }
         foreach (ManagerData m in GameData.GetInstance().listManagerData.listManager)
         {
-            if (m != data && m.roomIndex == index) m.roomIndex = -1;
+            if (m != data && m.roomIndex == index)
+            {
+                m.roomIndex = -1;
+            }
         }
         canLevelUp = false;
-        Mission.Progress(CT.EQUIP_GUARDIAN, Constant.GetMineOfRoom(index) + 1, 1);
+        Mission.Progress(DALVEREX_BaseGameData.ConditionType.EQUIP_GUARDIAN, Constant.GetMineOfRoom(index) + 1, 1);
     }
 
     void Update()
     {
-        if (index < 0) return;
+        if (index < 0)
+        {
+            return;
+        }
         int level = GetUpgradeTime();
         ManagerData m = GetManagerData;
-        if (level > 0 && m != null) canLevelUp = m.GainExp(F.GetStar(level));
-        if (roomUI != null) RefreshUI(level, m);
+        if (level > 0 && m != null)
+        {
+            canLevelUp = m.GainExp(DALVEREX_FormulaSystem.GetStar(level));
+        }
+        if (roomUI != null)
+        {
+            RefreshUI(level, m);
+        }
     }
 
     void RefreshUI(int level, ManagerData m)
@@ -234,12 +311,14 @@ public class RoomController : MonoBehaviour
         bool locked = level <= 0;
         roomUI.lockView.SetActive(locked);
         roomUI.btUnlock.gameObject.SetActive(locked && (index == 0 || IsUnlock(index - 1)));
-        roomUI.textUnlockPrice.text = locked ? Constant.ToDoubleString(F.UnlockPrice(index)) : "";
+        roomUI.textUnlockPrice.text = locked ? Constant.ToDoubleString(DALVEREX_FormulaSystem.UnlockPrice(index)) : "";
         roomUI.textCoinValue.text = locked ? "" : Constant.ToDoubleString(GetCurrentProduction()) + "/s";
         roomUI.processCoin.fillAmount = locked ? 0 : GameManager.instance.coinTime;
         roomUI.textUpgradeProcess.text = locked ? "" : "Lv " + level;
         roomUI.processUpgrade.fillAmount = level % 100 / 100f;
-        roomUI.textPrice.text = locked ? "" : Constant.ToDoubleString((level + 1) % 100 == 0 ? F.PromotePrice(index, level) : F.UpgradePrice(index, level, Mathf.Max(1, GetStepCount(level))));
+        roomUI.textPrice.text = locked ? "" : Constant.ToDoubleString((level + 1) % 100 == 0
+            ? DALVEREX_FormulaSystem.PromotePrice(index, level)
+            : DALVEREX_FormulaSystem.UpgradePrice(index, level, Mathf.Max(1, GetStepCount(level))));
         roomUI.btUpgrade.SetActive(!locked);
         roomUI.btLevelUp.SetActive(canLevelUp);
         roomUI.textManager.text = m != null ? m.name : "";

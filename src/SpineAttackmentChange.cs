@@ -14,6 +14,9 @@ public class SpineAttackmentChange : MonoBehaviour
 
     public void Init(ManagerData data)
     {
-        attachments = new[] { "hair_" + data.GetHair(), "eyes_" + data.eyes, "nose_" + data.nose, "body_" + data.body, "hip_" + data.hip };
+        attachments = new[]
+        {
+            "hair_" + data.GetHair(), "eyes_" + data.eyes, "nose_" + data.nose, "body_" + data.body, "hip_" + data.hip
+        };
     }
 }

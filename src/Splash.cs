@@ -6,7 +6,10 @@ public static class Splash
 
     public static void CountSession()
     {
-        if (counted) return;
+        if (counted)
+        {
+            return;
+        }
         counted = true;
         session = Constant.GetIntPref("session", 0) + 1;
         Constant.SetIntPref("session", session);

@@ -31,7 +31,11 @@ public class VangManager
     public double TotalVang
     {
         get { return vang; }
-        set { vang = System.Math.Max(0, value); Constant.SetDoublePref("total_coin", vang); }
+        set
+        {
+            vang = System.Math.Max(0, value);
+            Constant.SetDoublePref("total_coin", vang);
+        }
     }
 
     public void AddVang(double value)
@@ -42,7 +46,11 @@ public class VangManager
     public int TotalTien
     {
         get { return tien; }
-        set { tien = System.Math.Max(0, value); Constant.SetIntPref("total_cash", tien); }
+        set
+        {
+            tien = System.Math.Max(0, value);
+            Constant.SetIntPref("total_cash", tien);
+        }
     }
 
     /// <summary>Setting a higher value also adds the gain to AllHuyChuong.</summary>
