@@ -96,7 +96,7 @@ public class LeaderboardTests
             Assert.False(On("PopupScore/scoreView"));
             Environment.SetEnvironmentVariable("GAME_HOSTS", "scores.example=127.0.0.1:1");
             SignIn(scene, "cara1:Cara");
-            Assert.True(scene.Logged("Cannot connect to destination host"));
+            Assert.True(scene.Logged("The server did not answer"));
             Assert.True(On("PopupScore/loadingView"));
             Assert.False(On("PopupScore/scoreView"));
             scene.Tap("PopupScore", "OnBack");

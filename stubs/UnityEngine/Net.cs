@@ -38,7 +38,7 @@ namespace UnityEngine
         {
             Uri uri = Map(url);
             if (uri == null)
-                return Task.FromResult(new NetResult { error = "Cannot resolve destination host", networkError = true });
+                return Task.FromResult(new NetResult { error = "No address for this host here (offline)", networkError = true });
             return Task.Run(async () =>
             {
                 var r = new NetResult();
@@ -53,7 +53,7 @@ namespace UnityEngine
                 }
                 catch (Exception)
                 {
-                    r.error = "Cannot connect to destination host";
+                    r.error = "The server did not answer";
                     r.networkError = true;
                 }
                 return r;
