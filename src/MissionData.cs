@@ -95,8 +95,12 @@ public class MissionData
     {
         float process;
         // For example, 30 out of a require of 120 gives 0.25. A require of 0 yields infinity or
-        // NaN, and Clamp turns these into 1 or 0.
-        process = (float)(currentProcess / require);
+        // NaN, and Clamp turns these into 1 or 0. FIGHT_BOSS and UNLOCK_ROOM count against 1, as
+        // IsComplete does, since their require is no count.
+        if (conditionType == DALVEREX_BaseGameData.ConditionType.FIGHT_BOSS || conditionType == DALVEREX_BaseGameData.ConditionType.UNLOCK_ROOM)
+            process = (float)currentProcess;
+        else
+            process = (float)(currentProcess / require);
         process = Mathf.Clamp(process, 0, 1);
         return process;
     }

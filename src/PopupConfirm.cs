@@ -38,11 +38,10 @@ public class PopupConfirm : MonoBehaviour
     public void OnNoClick()
     {
         gameObject.SetActive(false);
+        GameManager.instance.RemovePopup(gameObject);
         if (no != null)
         {
             no.Invoke();
         }
-
-        GameManager.instance.RemovePopup(gameObject);
     }
 }

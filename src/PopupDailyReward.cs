@@ -51,13 +51,13 @@ public class PopupDailyReward : MonoBehaviour {
                 saveDay = -1;
             } else {
                 DateTime dt = Convert.ToDateTime(saveTime);
-                // Only the day of the month is compared. A claim on the 5th blocks the 5th of the
-                // next month too, but every other date unlocks it.
-                saveDay = dt.Day;
+                // Only a claim on today's date keeps its day; one on any other date, the same day
+                // of another month included, counts as no claim.
+                saveDay = dt.Date == TimeController.GetInstance().GetCurrentTime().Date ? dt.Day : -1;
             }
 
-            // Any different day of the month unlocks, including earlier ones, so a clock set back
-            // a day also allows a claim.
+            // Any other day unlocks, including earlier ones, so a clock set back a day also allows
+            // a claim.
             if (saveDay != TimeController.GetInstance().GetCurrentTime().Day) {
                 canCollect = true;
             } else {
@@ -85,7 +85,8 @@ public class PopupDailyReward : MonoBehaviour {
             }
         }
 
-        // Pressing Space decrements saveDay, which makes the reward collectable again.
+        // Pressing Space in the editor decrements saveDay, which makes the reward collectable again.
+#if UNITY_EDITOR
         if (Input.GetKeyDown(KeyCode.Space)) {
             saveDay -= 1;
             if (saveDay != TimeController.GetInstance().GetCurrentTime().Day) {
@@ -94,6 +95,7 @@ public class PopupDailyReward : MonoBehaviour {
                 canCollect = false;
             }
         }
+#endif
     }
 
     void OnInternetCollect() {

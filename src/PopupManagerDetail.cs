@@ -190,7 +190,7 @@ public class PopupManagerDetail : MonoBehaviour
         isAssign = true;
         if (data.roomIndex >= 0)
         {  
-            if (data.roomIndex == GameManager.instance.roomIDAssign)
+            if (data.roomIndex == GameManager.instance.roomIDAssign && !isReview)
             {
                 isAssign = false;
                 btRemove.SetActive(true);

@@ -88,12 +88,27 @@ public class PopupManagerExpedition : MonoBehaviour
 
         for (int i = 0; i < listManager.Count; i++)
         {
-            // Display order is the reverse of listManagerData after sorting. With 5 guardians, the
-            // one at data index 4 gets sibling 0.
-            int index = data.listManager.Count - data.listManager.IndexOf(listManager[i].data) - 1;
+            // Display order is the reverse of listManagerData after sorting, among the listed rows
+            // only: the listed guardian last in listManagerData gets sibling 0.
+            int index = RowIndex(listManager[i].data);
 
             listManager[i].transform.SetSiblingIndex(index);
         }
+    }
+
+    /// <summary>How many listed rows hold a guardian after pData in listManagerData.</summary>
+    int RowIndex(ManagerData pData)
+    {
+        int index = 0;
+        int dataIndex = data.listManager.IndexOf(pData);
+        for (int i = 0; i < listManager.Count; i++)
+        {
+            if (data.listManager.IndexOf(listManager[i].data) > dataIndex)
+            {
+                index++;
+            }
+        }
+        return index;
     }
 
     private void Update()
@@ -102,7 +117,7 @@ public class PopupManagerExpedition : MonoBehaviour
         // differing rows are moved.
         for (int i = 0; i < listManager.Count; i++)
         {
-            int index = data.listManager.Count - data.listManager.IndexOf(listManager[i].data) - 1;
+            int index = RowIndex(listManager[i].data);
 
             if (listManager[i].transform.GetSiblingIndex() != index)
                 listManager[i].transform.SetSiblingIndex(index);

@@ -120,6 +120,8 @@ public class PopupOpenChest : MonoBehaviour
                         step1++;
                     }
                     step++;
+                    // Whatever came first opened the chest, so a later card uses the short reveal.
+                    isOpen = true;
                 }
                 else
                 {
@@ -373,8 +375,8 @@ public class PopupOpenChest : MonoBehaviour
 
         canClick = false;
 
-        // Only the first reveal after an Init plays the full opening and waits 1.3 s. Later card
-        // reveals, and every currency reveal, use silver_open2 with a 0.2 s wait.
+        // Only a card that is the first reveal after an Init plays the full opening and waits 1.3 s.
+        // Later card reveals, and every currency reveal, use silver_open2 with a 0.2 s wait.
         if (!isOpen)
         {
             chestAnim.AnimationState.SetAnimation(0, "silver_open", false);

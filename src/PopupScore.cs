@@ -102,8 +102,13 @@ public class PopupScore : MonoBehaviour {
 				listScoreItem.Add (item);
 				item.Init (arrayScore [i] ["userID"].Value, arrayScore [i] ["name"].Value, Constant.ToDoubleString (arrayScore [i] ["score"].AsDouble), arrayScore [i] ["position"].AsInt, arrayScore [i] ["country"].Value);
 			} else {
+				listScoreItem [i].gameObject.SetActive (true);
 				listScoreItem [i].Init (arrayScore [i] ["userID"].Value, arrayScore [i] ["name"].Value, Constant.ToDoubleString (arrayScore [i] ["score"].AsDouble), arrayScore [i] ["position"].AsInt, arrayScore [i] ["country"].Value);
 			}
+		}
+		// Rows left over from a longer earlier list are hidden.
+		for (int i = arrayScore.Count; i < listScoreItem.Count; i++) {
+			listScoreItem [i].gameObject.SetActive (false);
 		}
 		var playerData = jsonNode ["current_player"];
 		playerScore.Init (FacebookManager.player.userID, FacebookManager.player.userName, Constant.ToDoubleString (playerData ["score"].AsDouble), playerData ["position"].AsInt, playerData ["country"].Value);

@@ -1219,6 +1219,7 @@ public class TutorialView : MonoBehaviour
         }
         else if (tutIndex == 1)
         {
+            // At step 5 a tap only completes the line: Update waits there for the 100 upgrades.
             if (step == 1 || step == 5)
             {
                 if (!tmp.Equals(mess))
@@ -1229,7 +1230,7 @@ public class TutorialView : MonoBehaviour
                     Invoke("EnableSkip", 1);
                 }
                 else
-                    if (skipText)
+                    if (skipText && step == 1)
                     Step++;
             }
 

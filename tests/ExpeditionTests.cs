@@ -97,6 +97,14 @@ public class ExpeditionTests
             GameManager.instance.popupConfirm.OnYesClick();
             Assert.Same(eve, detail.listBt[1].data);
             Assert.Equal("65%", detail.textTotalBonus.text);
+
+            // Guardians hired since then take their sorted places among the free ones.
+            Guard(ManagerData.TYPE.RARE, 2, -1);
+            Guard(ManagerData.TYPE.EPIC, 5, -1);
+            Guard(ManagerData.TYPE.RARE, 4, -1);
+            detail.listBt[2].OnClick();
+            scene.Run(0.1f);
+            Assert.Equal(new[] { "75%", "40%", "35%", "30%" }, Rows().Select(r => r.textBonus.text));
             Assert.Empty(scene.Errors());
         }
     }

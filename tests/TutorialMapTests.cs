@@ -71,6 +71,7 @@ public class TutorialMapTests
             Assert.True(tut.hole.gameObject.activeSelf);
             Tut(scene, "OnClickHole");
             Assert.Equal(GameManager.UPGRADE_TYPE.X10, GameManager.instance.UpgradeType);
+            Next(scene);
             VangManager.GetInstance().AddVang(1e7);
             for (int i = 0; i < 10; i++) scene.Tap("listRoom0", "OnUpgradeRoom");
             scene.Tap("PopupPromote", "OnUpgrade");

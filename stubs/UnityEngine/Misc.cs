@@ -28,15 +28,8 @@ namespace UnityEngine
         public static string deviceName { get { return Environment.MachineName; } }
     }
 
-    public enum KeyCode { Space = 32 }
-
     /// <summary>Only named by the game's own Finger; no touch input reaches this machine.</summary>
     public enum TouchPhase { }
-
-    public static class Input
-    {
-        public static bool GetKeyDown(KeyCode key) { return false; }
-    }
 
     public class Camera : Behaviour
     {
