@@ -72,7 +72,7 @@ public class AdBoostController : MonoBehaviour
         BoostManager._instance.AddBoost(BoostManager.BoostType.COIN);
         Constant.SetBoolPref("freeboost", true);
         float left = BoostManager._instance.timeLeft[(int)BoostManager.BoostType.COIN];
-        Constant.SetStringPref("Boost_End", Constant.GetTimeNow().AddSeconds(left).ToString());
+        Constant.SetStringPref("Boost_End", Constant.GetTimeNow().AddSeconds(left).ToString("s"));
         UpdateCount();
         popupBoost.hand.SetActive(false);
         popupBoost.textBoost.text = CustomLocalization.Get("watch_video");

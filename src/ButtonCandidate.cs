@@ -92,7 +92,7 @@ public class ButtonCandidate : MonoBehaviour
         {
             timeSpawn = Constant.GetTimeNow();
             // Saved on first use so later reads measure from the same origin.
-            Constant.SetStringPref("timeNew", timeSpawn.ToString());
+            Constant.SetStringPref("timeNew", timeSpawn.ToString("s"));
         }
         else
         {

@@ -7,8 +7,8 @@ public class CandidateData
 {
     public ManagerData aManager;
     /// <summary>
-    /// Despite the name, this is the expiry time, 30 minutes after creation. It is written with
-    /// ToString and read with Convert.ToDateTime, both culture-dependent.
+    /// Despite the name, this is the expiry time, 30 minutes after creation. It is written in the
+    /// sortable ISO form, which Convert.ToDateTime reads in every culture.
     /// </summary>
     public string startTime;
 
@@ -24,7 +24,7 @@ public class CandidateData
         }
         KeyValuePair<ManagerData.TYPE, int> type = DALVEREX_BaseGameDataMethodExtension.GuardianApplyRandomGuardian(maxDay);
         newData.aManager = new ManagerData(type.Key, type.Value);
-        newData.startTime = Constant.GetTimeNow().AddSeconds(30*60).ToString();
+        newData.startTime = Constant.GetTimeNow().AddSeconds(30*60).ToString("s");
         return newData;
     }
 

@@ -113,7 +113,7 @@ public class ExpeditionDetail : MonoBehaviour
             // timeLoad) as a local-time string.
             Constant.SetIntPref("expedition_status", 1);
             Constant.SetStringPref("expedition_data", data.ToJson());
-            Constant.SetStringPref("expedition_start", System.DateTime.Now.AddSeconds(data.timeLoad).ToString());
+            Constant.SetStringPref("expedition_start", System.DateTime.Now.AddSeconds(data.timeLoad).ToString("s"));
             for (int i = 0; i < listBt.Length; i++)
             {
                 // Empty slots have null data and are skipped.

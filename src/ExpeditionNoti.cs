@@ -46,8 +46,8 @@ public class ExpeditionNoti : MonoBehaviour
                     string data = Constant.GetStringPref("expedition_start", string.Empty);
                     if (data != string.Empty)
                     {
-                        // The end time is stored with DateTime.ToString and read back with
-                        // Convert.ToDateTime, which both use the current culture.
+                        // The end time is stored in the sortable ISO form, which Convert.ToDateTime
+                        // reads in every culture.
                         expeditionTime = System.Convert.ToDateTime(data);
                         if (System.DateTime.Compare(expeditionTime, System.DateTime.Now) <= 0)
                         {

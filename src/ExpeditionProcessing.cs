@@ -230,7 +230,7 @@ public class ExpeditionProcessing : MonoBehaviour
     void OnAdsDone()
     {
         expeditionTime = expeditionTime.AddMinutes(-30);
-        Constant.SetStringPref("expedition_start", expeditionTime.ToString());
+        Constant.SetStringPref("expedition_start", expeditionTime.ToString("s"));
         switch (data.type)
         {
             case ExpeditionItem.EXPEDITION_TYPE.COMMON:

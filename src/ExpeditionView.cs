@@ -103,7 +103,7 @@ public class ExpeditionView : MonoBehaviour
                 NewItems();
                 SaveItem();
                 expeditionTime = System.DateTime.Now.AddSeconds(RESET_TIME);
-                Constant.SetStringPref("expedition_time", expeditionTime.ToString());
+                Constant.SetStringPref("expedition_time", expeditionTime.ToString("s"));
             }
             else
             {
@@ -113,7 +113,7 @@ public class ExpeditionView : MonoBehaviour
                     NewItems();
                     SaveItem();
                     expeditionTime = System.DateTime.Now.AddSeconds(RESET_TIME);
-                    Constant.SetStringPref("expedition_time", expeditionTime.ToString());
+                    Constant.SetStringPref("expedition_time", expeditionTime.ToString("s"));
                 }
                 else
                 {
@@ -161,7 +161,7 @@ public class ExpeditionView : MonoBehaviour
                 NewItems();
                 SaveItem();
                 expeditionTime = System.DateTime.Now.AddSeconds(RESET_TIME);
-                Constant.SetStringPref("expedition_time", expeditionTime.ToString());
+                Constant.SetStringPref("expedition_time", expeditionTime.ToString("s"));
                 tmp = "Refreshing";
                 textTime.text = tmp;
                 textTime1.text = string.Format(tmpTime, tmp);
@@ -264,7 +264,7 @@ public class ExpeditionView : MonoBehaviour
             NewItems();
             SaveItem();
             expeditionTime = System.DateTime.Now.AddSeconds(RESET_TIME);
-            Constant.SetStringPref("expedition_time", expeditionTime.ToString());
+            Constant.SetStringPref("expedition_time", expeditionTime.ToString("s"));
             OnBackPopup();
         }
     }
@@ -284,7 +284,7 @@ public class ExpeditionView : MonoBehaviour
         // Moves the refresh time back 6400 minutes, which puts it well past due. UpdateTime then
         // rerolls the offers on its next tick.
         expeditionTime = expeditionTime.AddMinutes(-6400);
-        Constant.SetStringPref("expedition_time", expeditionTime.ToString());
+        Constant.SetStringPref("expedition_time", expeditionTime.ToString("s"));
 
         OnBackPopup();
         GameManager.instance.ShowMessage("New expedition time -30m");

@@ -52,7 +52,7 @@ public class PopupCandidates : MonoBehaviour
                 cards[i].Init(data, this);
             }
         }
-        Constant.SetStringPref("timeNew", timeNew.ToString());
+        Constant.SetStringPref("timeNew", timeNew.ToString("s"));
     }
 
     void Update()

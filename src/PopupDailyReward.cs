@@ -222,9 +222,8 @@ public class PopupDailyReward : MonoBehaviour {
 
         DateTime dt = TimeController.GetInstance().GetCurrentTime();
         saveDay = dt.Day;
-        // This is stored as a DateTime string and parsed back with Convert.ToDateTime, so it
-        // relies on the same culture format for both.
-        Constant.SetStringPref("rewardData", dt.ToString());
+        // Stored in the sortable ISO form, which Convert.ToDateTime reads in every culture.
+        Constant.SetStringPref("rewardData", dt.ToString("s"));
 
         rewardView.SetActive(false);
         GameManager.instance.RemovePopup(rewardView);

@@ -56,9 +56,9 @@ public class TimeController : MonoBehaviour {
         // saved defaults.
         if (saveDate == string.Empty) {
             recordDate = DateTime.Now;
-            Constant.SetStringPref("saveDate", recordDate.ToShortDateString());
+            Constant.SetStringPref("saveDate", recordDate.Date.ToString("s"));
         } else {
-            // Parsed with the current culture, the same as ToShortDateString wrote it.
+            // The date is written in the sortable ISO form, which parses the same in every culture.
             recordDate = Convert.ToDateTime(saveDate);
             TimeSpan diff = DateTime.Now - recordDate;
             // Days counts whole 24-hour spans, so yesterday at 23:00 seen today at 09:00 gives 0.
@@ -88,7 +88,7 @@ public class TimeController : MonoBehaviour {
                 Constant.SetIntPref("continuous", 0);
                 Constant.SetIntPref("rewardCount", 0);
             }
-            Constant.SetStringPref("saveDate", DateTime.Now.ToShortDateString());
+            Constant.SetStringPref("saveDate", DateTime.Now.Date.ToString("s"));
         }
     }
 

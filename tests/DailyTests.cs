@@ -60,7 +60,7 @@ public class DailyTests
             Assert.Equal(3, Constant.GetIntPref("continuous", 0));
             Assert.Equal(1, Constant.GetIntPref("firstDay", 0));
             Assert.False(TimeController.GetInstance().isFirstDay);
-            Assert.Equal(DateTime.Now.ToShortDateString(), Constant.GetStringPref("saveDate", ""));
+            Assert.Equal(DateTime.Today.ToString("s"), Constant.GetStringPref("saveDate", ""));
             Assert.Single(scene.Log.FindAll(l => l.Contains("i0u80q")));
             Constant.SetStringPref("saveDate", DateTime.Now.AddDays(-5).ToShortDateString());
             Constant.SetIntPref("rewardCount", 2);

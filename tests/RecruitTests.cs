@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -63,6 +64,20 @@ public class RecruitTests
             scene.Tap("PopupCandidates", "OnBack");
             scene.Tap("PopupCandidates", "OnActive");
             Assert.Equal(names, Cards().Select(c => c.textName.text));
+            // The device's date format changes before a restart: the saved times still read.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                scene.Start();
+                scene.Tap("PopupCandidates", "OnActive");
+                Assert.Equal(names, Cards().Select(c => c.textName.text));
+                Assert.StartsWith("0:29:", Cards()[0].textCountDown.text);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             CandidateData soon = CandidateData.FromJson(Constant.GetStringPref("Slot0"));
             soon.startTime = DateTime.Now.AddMinutes(10).ToString();
             Constant.SetStringPref("Slot0", soon.ToJson());
